@@ -1,5 +1,3 @@
-using Callisto.Controls;
-using Callisto.Versions;
 using Seven.DataSource;
 using Seven.Model;
 using System;

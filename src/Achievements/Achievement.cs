@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Callisto.Controls;
 using Seven.Challenge;
 using Seven.Common;
 using Seven.DataSource;
 using Seven.Model;
-using Seven.UI;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Notifications;
-using Seven.Localization;
 
 namespace Seven.Achievements
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Callisto.Controls;
 using Seven.Model;
 using Windows.ApplicationModel.Resources;
 using Windows.Storage;

@@ -16,7 +16,6 @@ using Windows.UI.Xaml.Controls;
 using Seven.Views;
 using Windows.ApplicationModel.Store;
 using FlurryWin8SDK;
-using Seven.Model.Utils;
 using Seven.Challenge;
 
 namespace Seven.ViewModel {

@@ -1,7 +1,7 @@
 namespace Seven.ViewModel
 { 
     using GalaSoft.MvvmLight.Ioc;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Registers the app's screen models with SimpleIoc and exposes each one as a property for

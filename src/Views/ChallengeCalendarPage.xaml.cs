@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Seven.Common;
 using Seven.Model;
-using Seven.Services.Interface;
 using WinRTXamlToolkit.Controls.Extensions;
 using WPControls;
 using SelectionChangedEventArgs = WPControls.SelectionChangedEventArgs;

@@ -9,8 +9,6 @@ using Windows.System;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
-using Windows.ApplicationModel.Resources.Core;
-using WPControl;
 
 namespace Seven.Views
 {

@@ -1,6 +1,5 @@
 using Seven.Model;
 using Seven.Common;
-using Seven.Database;
 using Seven.ViewModel;
 using Windows.ApplicationModel.Resources;
 using Windows.UI.Popups;

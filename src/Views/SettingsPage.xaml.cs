@@ -1,9 +1,7 @@
 using Seven.Common;
 using System;
 using Windows.Foundation;
-using Windows.Security.Cryptography.Core;
 using Windows.Storage;
-using Windows.UI.StartScreen;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using GalaSoft.MvvmLight;

@@ -4,8 +4,6 @@ using Seven.Model;
 using Seven.WorkoutSessionInfo;
 using Windows.ApplicationModel.Resources;
 using Windows.Storage;
-using Seven.Helpers;
-using Seven.Localization;
 
 namespace Seven.WorkoutSessionInfo
 {

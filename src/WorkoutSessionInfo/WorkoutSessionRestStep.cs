@@ -6,7 +6,6 @@ using Seven.Model;
 using Seven.WorkoutSessionInfo;
 using Windows.ApplicationModel.Resources;
 using Windows.Storage;
-using Windows.Data.Json;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace Seven.WorkoutSessionInfo

@@ -1,6 +1,4 @@
 using Seven.Common;
-using Seven.Resources;
-using Seven.ViewModels;
 using System;
 using System.Collections.Generic;
 using Windows.Foundation;

@@ -1,5 +1,4 @@
 using Seven.Common;
-using Seven.Resources;
 using Windows.ApplicationModel.Resources;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
