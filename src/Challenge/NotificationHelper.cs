@@ -181,8 +181,8 @@ namespace Seven.Challenge
 
 			// The numbers are chosen so the last toast always uses HeartsForPayment. With
 			// HeartsForPayment = 3 and Hearts = 1, only i = 3 runs, and it shows the Day3 text.
-			int firstNotificationNumber = Seven.Model.Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
-			for (int i = firstNotificationNumber, daysCounter = 1; i <= Seven.Model.Challenge.HeartsForPayment; ++i, ++daysCounter)
+			int firstNotificationNumber = Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
+			for (int i = firstNotificationNumber, daysCounter = 1; i <= Challenge.HeartsForPayment; ++i, ++daysCounter)
 			{
 			    var now = DateTime.Now;
 			    // The lost-a-heart toasts start two days out at 10:00. With daysCounter = 1 the
@@ -261,8 +261,8 @@ namespace Seven.Challenge
 
             // One toast is scheduled per remaining heart, starting tomorrow at the user's chosen
             // time. The Id suffix i keeps each day's Id distinct.
-            int firstNotificationNumber = Seven.Model.Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
-            for (int i = firstNotificationNumber, daysCounter = 1; i <= Seven.Model.Challenge.HeartsForPayment; ++i, ++daysCounter)
+            int firstNotificationNumber = Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
+            for (int i = firstNotificationNumber, daysCounter = 1; i <= Challenge.HeartsForPayment; ++i, ++daysCounter)
             {
                 var scheduledDate = DateTime.Now.WithoutTime().AddDays(daysCounter) + reminderHour;
                 
@@ -285,8 +285,8 @@ namespace Seven.Challenge
 
             // The count of days is the same as in the lazy reminder: Hearts toasts, one per day,
             // starting tomorrow.
-            int firstNotificationNumber = Seven.Model.Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
-            for (int i = firstNotificationNumber, daysCounter = 1; i <= Seven.Model.Challenge.HeartsForPayment; ++i, ++daysCounter)
+            int firstNotificationNumber = Challenge.HeartsForPayment - Model.User.Default.CurrentChallenge.Hearts + 1;
+            for (int i = firstNotificationNumber, daysCounter = 1; i <= Challenge.HeartsForPayment; ++i, ++daysCounter)
             {
                 var scheduledDate = DateTime.Now.WithoutTime().AddDays(daysCounter) + reminderHour;
 

@@ -320,7 +320,7 @@ namespace Seven.DataSource
                     using (System.IO.Stream zipEntryStream = zipEntry.Open())
                     {
                         byte[] buffer = new byte[zipEntry.Length];
-                        zipEntryStream.Read(buffer, 0, buffer.Length);
+                        zipEntryStream.ReadExactly(buffer, 0, buffer.Length);
 
                         try
                         {

@@ -158,7 +158,7 @@ namespace Seven.DataSource
             }
 
             SoundPackage package = new SoundPackage(demos.ToArray(), starts.ToArray(), ends.ToArray(), 
-                times.ToArray(), sideChanged.ToArray(), voiceOver.ToArray(), longWhistles.ToArray(),shortWhistles.ToArray());
+                times.ToArray(), sideChanged.ToArray(), voiceOver.ToArray(), longWhistles.ToArray(),shortWhistles.ToArray(), null);
             return package;
         }
         #endregion

@@ -38,9 +38,8 @@ namespace Seven.DataSource
                 {
                     HttpClient httpClient = new HttpClient();
 
-                    // Any network or HTTP failure goes to the catch below, which leaves the list
-                    // empty instead of falling back to the bundled copy.
-                    var serverFile = await httpClient.GetStringAsync("https://faq-host.example/FAQ/Seven_Windows_FAQ.plist");
+                    // A network or HTTP failure keeps the bundled copy.
+                    var serverFile = await httpClient.GetStringAsync("https://faq-host.example/FAQ/Seven_Windows_FAQ.plist").ContinueWith(t => t.IsFaulted ? saved : t.Result);
 
                     // If server plist differs from saved then use that and save the local file as well
                     if ( serverFile != saved )

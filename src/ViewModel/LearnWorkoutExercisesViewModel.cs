@@ -101,8 +101,8 @@ namespace Seven.ViewModel
                     }
 
                     // Only when the list page is showing does a new index open the details page;
-                    // on the details page the index changes in place.
-                    if ((Window.Current.Content as Frame).Content is LearnWorkoutExercisesListPage)
+                    // on the details page the index changes in place, and -1 opens nothing.
+                    if (this.currentExerciseIndex != -1 && (Window.Current.Content as Frame).Content is LearnWorkoutExercisesListPage)
                     {
                         this.ShowExerciseDetailsModeAction();
                     }

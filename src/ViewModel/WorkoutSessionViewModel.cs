@@ -480,7 +480,9 @@ namespace Seven.ViewModel
             // The timer starts a little after the whistle: 200 ms after a rest whistle and 800 ms
             // after an exercise whistle.
             await Task.Delay(CurrentStep.IsRestStep ? 200 : 800);
-            CurrentStep.Start();
+            // Leaving the page during the delay clears the session (Cleanup).
+            if (CurrentStep != null)
+                CurrentStep.Start();
         }
         public void MoveToPreviousStep()
         {
@@ -670,9 +672,8 @@ namespace Seven.ViewModel
                     });
                 }
 
-                // The continuation also runs right away here. So when waitTillEnd is true and a
-                // continuation is given, it runs twice.
-                if(continuation != null)
+                // Without waiting, the continuation runs right away.
+                else if(continuation != null)
                     continuation();
 
             

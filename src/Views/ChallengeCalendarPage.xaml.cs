@@ -20,6 +20,9 @@ namespace Seven.Views
         public ChallengeCalendarPage()
         {
             InitializeComponent();
+            navigationHelper = new NavigationHelper(this);
+            navigationHelper.LoadState += navigationHelper_LoadState;
+            navigationHelper.SaveState += navigationHelper_SaveState;
             Loaded += ChallengeCalendarPage_Loaded;
         }
 

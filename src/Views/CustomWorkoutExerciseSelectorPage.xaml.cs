@@ -20,6 +20,15 @@ namespace Seven.Views
         private List<Exercise> lastSelectedItems;
         private ResourceLoader resourceLoader;
 
+        public CustomWorkoutExerciseSelectorPage()
+        {
+            InitializeComponent();
+            this.navigationHelper = new NavigationHelper(this);
+            this.navigationHelper.SaveState += this.navigationHelper_SaveState;
+            this.navigationHelper.LoadState += this.navigationHelper_LoadState;
+            this.resourceLoader = new ResourceLoader();
+        }
+
         /// <summary>
         /// This property can be used to access the view model for this instance of the page.
         /// </summary>

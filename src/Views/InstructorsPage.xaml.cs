@@ -18,6 +18,23 @@ namespace Seven.Views
         
             private Image lastVisibileCheckImage;
 
+        public InstructorsPage()
+        {
+            InitializeComponent();
+            navigationHelper = new NavigationHelper(this);
+            navigationHelper.LoadState += navigationHelper_LoadState;
+            navigationHelper.SaveState += navigationHelper_SaveState;
+            App.Locator.InstructorDetailsViewModel.InstructorBought += InstructorDetailsViewModel_InstructorBought;
+        }
+
+        private void navigationHelper_LoadState(object sender, LoadStateEventArgs e)
+        {
+        }
+
+        private void navigationHelper_SaveState(object sender, SaveStateEventArgs e)
+        {
+        }
+
         /// <summary>
         /// Refreshes the locked markers after a purchase on the details page without waiting for
         /// the next Loaded event.

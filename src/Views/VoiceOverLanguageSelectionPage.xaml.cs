@@ -17,6 +17,12 @@ namespace Seven.Views
 
         #region Constructor
 
+        public VoiceOverLanguageSelectionPage()
+        {
+            this.InitializeComponent();
+            this.navigationHelper = new NavigationHelper(this);
+        }
+
         #endregion
 
         #region Public Properties

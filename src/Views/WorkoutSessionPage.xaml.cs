@@ -57,6 +57,12 @@ namespace Seven.Views
         public WorkoutSessionPage()
         {
             this.InitializeComponent();
+            this.navigationHelper = new NavigationHelper(this);
+            this.navigationHelper.LoadState += this.navigationHelper_LoadState;
+            this.navigationHelper.SaveState += this.navigationHelper_SaveState;
+            displayRequest = new DisplayRequest();
+            // Built before Loaded: ContentRootOnLoaded scrolls to CurrentStep and the countdown starts the session.
+            LoadViewModel();
         }
 
 

@@ -130,7 +130,7 @@ namespace Seven.WorkoutSessionInfo
                 {
                     // Each rest step carries the exercise that follows it, for the next exercise
                     // announcement.
-                    var restStep = new WorkoutSessionRestStep(this, exercisesForCircuit[i + 1], false);
+                    var restStep = new WorkoutSessionRestStep(this, exercisesForCircuit[i + 1], false, 0);
                     SetupEventHandlers(restStep);
                     steps.Add(restStep);
                 }

@@ -23,6 +23,14 @@ namespace Seven.Views.UIComponents
 	{
 		public static bool NavigatedToCalendarFromGraphClick { get; private set; }
 
+		public ChallengeTrackPanel()
+		{
+			this.InitializeComponent();
+			resourceLoader = new ResourceLoader();
+			// Keeps the week chart in step with new workouts.
+			App.Locator.TrackPanelViewModel.Load();
+		}
+
 		private void OnLoaded( object sender, RoutedEventArgs routedEventArgs )
 		{
 			// Max throws on an empty sequence, so last week's list must hold at least one entry.

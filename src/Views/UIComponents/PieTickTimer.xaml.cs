@@ -529,6 +529,14 @@ namespace Seven.Views.UIComponents
         public PieTickTimer()
         {
             this.InitializeComponent();
+            lines = new List<Line>();
+            timer = new DispatcherTimer();
+            timer.Interval = TimeSpan.FromSeconds(1);
+            timer.Tick += OnTimerTick;
+            switchSideTimer = new DispatcherTimer();
+            switchSideTimer.Interval = TimeSpan.FromSeconds(1);
+            switchSideTimer.Tick += OnSwitchSideTimerTick;
+            SetupTimer();
         }
     }
 }

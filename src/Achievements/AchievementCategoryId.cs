@@ -1,0 +1,9 @@
+namespace Seven.Achievements
+{
+    public enum AchievementCategoryId
+    {
+        Challenge,
+        Workouts,
+        Collection
+    }
+}

@@ -1,0 +1,45 @@
+using Seven.Common;
+using Seven.ViewModel;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Navigation;
+
+namespace Seven.Views
+{
+    public sealed partial class InstructorDetailsPage
+    {
+        private readonly NavigationHelper navigationHelper;
+
+        public InstructorDetailsPage()
+        {
+            InitializeComponent();
+            navigationHelper = new NavigationHelper(this);
+        }
+
+        public InstructorDetailsViewModel ViewModel
+        {
+            get { return this.DataContext as InstructorDetailsViewModel; }
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            navigationHelper.OnNavigatedTo(e);
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            navigationHelper.OnNavigatedFrom(e);
+        }
+
+        /// <summary>
+        /// An unlocked instructor becomes the session's; a locked one has to be bought first.
+        /// </summary>
+        private void BtnSelect_OnClick(object sender, RoutedEventArgs e)
+        {
+            var instructor = ViewModel.SelectedInstructor;
+            if (instructor != null && !instructor.IsLocked)
+            {
+                Settings.Instance.Instructor = instructor;
+            }
+        }
+    }
+}

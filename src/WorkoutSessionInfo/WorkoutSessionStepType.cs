@@ -1,0 +1,9 @@
+namespace Seven.WorkoutSessionInfo
+{
+    public enum WorkoutSessionStepType
+    {
+        Exercise,
+        Rest,
+        Completed
+    }
+}
