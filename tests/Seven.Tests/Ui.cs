@@ -1,0 +1,41 @@
+using StandIn;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Controls.Primitives;
+
+namespace Seven.Tests
+{
+    /// <summary>What a user reads and taps on the shown page.</summary>
+    public static class Ui
+    {
+        public static void Launch(params string[] args)
+        {
+            Phone.Launch<App>(args);
+        }
+
+        public static List<string> Texts()
+        {
+            return Phone.Run(() => Phone.FindAll<TextBlock>().Select(t => t.Text)
+                .Concat(Phone.FindAll<ContentControl>().Select(c => c.Content).OfType<string>()).ToList());
+        }
+
+        public static ButtonBase Button(string text)
+        {
+            return Phone.Run(() => Phone.FindAll<ButtonBase>().First(b => b.Content as string == text));
+        }
+
+        public static void Click(string text)
+        {
+            Phone.Click(Button(text));
+        }
+
+        public static string PageName
+        {
+            get { return Phone.Run(() => Phone.Page.GetType().Name); }
+        }
+
+        public static List<string> Shown(string kind)
+        {
+            return Screen.Lines.Where(l => l.StartsWith(kind + ": ")).Select(l => l.Substring(kind.Length + 2)).ToList();
+        }
+    }
+}
