@@ -41,6 +41,7 @@ namespace Seven.ViewModel
         /// </summary>
         public void Load()
         {
+            Set(() => CircuitsList, ref circuitsList, new ObservableCollection<Circuits>(Circuits.AllCircuits));
             // If the stored count matches no entry, the selection is null and the stored count is
             // kept as it is.
             SelectedCircuits = CircuitsList.FirstOrDefault(c => c.Count == Settings.Instance.CircuitsCount);
