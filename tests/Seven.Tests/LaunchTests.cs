@@ -1,4 +1,8 @@
+using System.Reflection;
+using Seven.DataSource;
+using Seven.Model;
 using StandIn;
+using Windows.UI.Xaml.Controls;
 using Xunit;
 
 namespace Seven.Tests
@@ -10,13 +14,148 @@ namespace Seven.Tests
         {
             Sandbox.Run(() =>
             {
-                Ui.Launch();
+                Launch();
                 Assert.Equal("HubPage", Ui.PageName);
+                Assert.IsType<Seven.ViewModel.MainViewModel>(Phone.Run(() => Phone.Page.DataContext));
                 var texts = Ui.Texts();
                 Assert.Contains("Full Body", texts);
                 Assert.Contains("1 CIRCUIT", texts);
                 Assert.Contains("VOICE OVER", texts);
+                Assert.Equal("WorkoutHubSection", SectionInView());
             });
+        }
+
+        [Fact]
+        public void AchievementToastOpensHubOnAchievements()
+        {
+            Sandbox.Run(() =>
+            {
+                Launch("achievementToast");
+                Assert.Equal("HubPage", Ui.PageName);
+                Assert.Equal("AchievementsSection", SectionInView());
+                Assert.False(App.LaunchedFromAchievementToast);
+            });
+        }
+
+        [Fact]
+        public void RateUsPromptOnSixthLaunch()
+        {
+            string root = null;
+            for (int i = 1; i <= 5; i++)
+                root = Sandbox.Run(() =>
+                {
+                    Launch();
+                    Assert.Empty(Ui.Shown("dialog"));
+                }, root);
+            Sandbox.Run(() =>
+            {
+                Launch();
+                Assert.StartsWith("FEEDBACK | ", Assert.Single(Ui.Shown("dialog")));
+                Phone.Answer("Rate Now");
+                Assert.Equal("ms-windows-store:reviewapp?appid=YOUR_STORE_APP_ID", Assert.Single(Ui.Shown("uri")));
+                Assert.Equal(1, Settings.Instance.LaunchCounter);
+                Assert.True(Settings.Instance.RateUsReminder);
+                // Back on the hub in the same run: no second count, no second prompt.
+                Ui.Click("1 CIRCUIT");
+                Phone.Back();
+                Assert.Equal(1, Settings.Instance.LaunchCounter);
+            }, root);
+            Sandbox.Run(() =>
+            {
+                Settings.Instance.LaunchCounter = 5;
+                Launch();
+                Phone.Answer("Don't Remind Me");
+                Assert.False(Settings.Instance.RateUsReminder);
+                Assert.Empty(Ui.Shown("uri"));
+            }, root);
+            Sandbox.Run(() =>
+            {
+                Settings.Instance.LaunchCounter = 9;
+                Launch();
+                Assert.Empty(Ui.Shown("dialog"));
+                Assert.Equal(9, Settings.Instance.LaunchCounter);
+            }, root);
+        }
+
+        [Fact]
+        public void DataSurvivesRestart()
+        {
+            string root = Sandbox.Run(() =>
+            {
+                Launch();
+                Phone.Run(() =>
+                {
+                    Settings.Instance.CircuitsCount = 3;
+                    Settings.Instance.Instructor = InstructorFactory.Default.AlliSimpson;
+                    Settings.Instance.EverydayReminderTime = new TimeSpan(7, 30, 0);
+                    User.Default.AddExtraHearts(4);
+                    return User.Default.Save();
+                }).Wait();
+                Phone.Run(() => WorkoutFactory.Default.AddCustomWorkout(
+                    new Workout(WorkoutId.Custom, "Mine", string.Empty, "workout_custom", ExerciseFactory.Default.FullBodyExercises))).Wait();
+                Phone.Run(() => Settings.Instance.SelectedWorkout = WorkoutFactory.Default.CustomWorkouts[0]);
+            });
+            Sandbox.Run(() =>
+            {
+                Launch();
+                var texts = Ui.Texts();
+                Assert.Contains("3 CIRCUITS", texts);
+                Assert.Contains("ALLI SIMPSON", texts);
+                Assert.Contains("Mine", texts);
+                Assert.Equal(new TimeSpan(7, 30, 0), Settings.Instance.EverydayReminderTime);
+                Assert.Equal(7, User.Default.ExtraHearts);
+                var mine = Assert.Single(WorkoutFactory.Default.CustomWorkouts);
+                Assert.Equal("Mine", mine.Name);
+                Assert.Equal(ExerciseFactory.Default.FullBodyExercises.Select(e => e.Id), mine.Exercises.Select(e => e.Id));
+            }, root);
+        }
+
+        [Fact]
+        public void ProfileLoadPicksLocalOrRoamingCopy()
+        {
+            string root = Sandbox.Run(() =>
+            {
+                Launch();
+                Phone.Run(() => { User.Default.AddExtraHearts(20); return User.Default.Save(); }).Wait();
+            });
+            string local = Path.Combine(root, "LocalState", "UserProfile"), roaming = Path.Combine(root, "RoamingState", "UserProfile");
+            Assert.Equal(File.ReadAllText(local), File.ReadAllText(roaming));
+            Assert.Contains("\"ExtraHearts\":23", File.ReadAllText(local));
+
+            // Roaming newer but smaller: the local copy stays.
+            Rewrite(roaming, 4, DateTime.UtcNow.AddHours(1));
+            Sandbox.Run(() => { Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            // Roaming larger but older: the local copy stays.
+            Rewrite(roaming, 400, DateTime.UtcNow.AddHours(-1));
+            Sandbox.Run(() => { Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            // Roaming newer and larger: it wins and replaces the local copy.
+            Rewrite(roaming, 500, DateTime.UtcNow.AddHours(1));
+            Sandbox.Run(() => { Launch(); Assert.Equal(500, User.Default.ExtraHearts); }, root);
+            Assert.Contains("\"ExtraHearts\":500", File.ReadAllText(local));
+            // No local copy: the roaming copy is read and copied back.
+            File.Delete(local);
+            Rewrite(roaming, 600, DateTime.UtcNow.AddHours(-2));
+            Sandbox.Run(() => { Launch(); Assert.Equal(600, User.Default.ExtraHearts); }, root);
+            Assert.True(File.Exists(local));
+        }
+
+        private static void Rewrite(string file, int hearts, DateTime modified)
+        {
+            File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file), "\"ExtraHearts\":\\d+", "\"ExtraHearts\":" + hearts));
+            File.SetLastWriteTimeUtc(file, modified);
+        }
+
+        // The first page shows once the profile and custom workouts are read (file I/O off the UI thread).
+        private static void Launch(params string[] args)
+        {
+            Ui.Launch(args);
+            for (int i = 0; i < 100 && Phone.Run(() => Phone.Page) == null; i++)
+                Thread.Sleep(50);
+        }
+
+        private static string SectionInView()
+        {
+            return Phone.Run(() => ((HubSection)typeof(Hub).GetField("inView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Phone.Find<Hub>("Hub"))).Name);
         }
     }
 }
