@@ -1,4 +1,3 @@
-using System.Reflection;
 using Seven.DataSource;
 using Seven.Model;
 using StandIn;
@@ -14,7 +13,7 @@ namespace Seven.Tests
         {
             Sandbox.Run(() =>
             {
-                Launch();
+                Ui.Launch();
                 Assert.Equal("HubPage", Ui.PageName);
                 Assert.IsType<Seven.ViewModel.MainViewModel>(Phone.Run(() => Phone.Page.DataContext));
                 var texts = Ui.Texts();
@@ -30,7 +29,7 @@ namespace Seven.Tests
         {
             Sandbox.Run(() =>
             {
-                Launch("achievementToast");
+                Ui.Launch("achievementToast");
                 Assert.Equal("HubPage", Ui.PageName);
                 Assert.Equal("AchievementsSection", SectionInView());
                 Assert.False(App.LaunchedFromAchievementToast);
@@ -44,12 +43,12 @@ namespace Seven.Tests
             for (int i = 1; i <= 5; i++)
                 root = Sandbox.Run(() =>
                 {
-                    Launch();
+                    Ui.Launch();
                     Assert.Empty(Ui.Shown("dialog"));
                 }, root);
             Sandbox.Run(() =>
             {
-                Launch();
+                Ui.Launch();
                 Assert.StartsWith("FEEDBACK | ", Assert.Single(Ui.Shown("dialog")));
                 Phone.Answer("Rate Now");
                 Assert.Equal("ms-windows-store:reviewapp?appid=YOUR_STORE_APP_ID", Assert.Single(Ui.Shown("uri")));
@@ -63,7 +62,7 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 Settings.Instance.LaunchCounter = 5;
-                Launch();
+                Ui.Launch();
                 Phone.Answer("Don't Remind Me");
                 Assert.False(Settings.Instance.RateUsReminder);
                 Assert.Empty(Ui.Shown("uri"));
@@ -71,7 +70,7 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 Settings.Instance.LaunchCounter = 9;
-                Launch();
+                Ui.Launch();
                 Assert.Empty(Ui.Shown("dialog"));
                 Assert.Equal(9, Settings.Instance.LaunchCounter);
             }, root);
@@ -82,7 +81,7 @@ namespace Seven.Tests
         {
             string root = Sandbox.Run(() =>
             {
-                Launch();
+                Ui.Launch();
                 Phone.Run(() =>
                 {
                     Settings.Instance.CircuitsCount = 3;
@@ -97,7 +96,7 @@ namespace Seven.Tests
             });
             Sandbox.Run(() =>
             {
-                Launch();
+                Ui.Launch();
                 var texts = Ui.Texts();
                 Assert.Contains("3 CIRCUITS", texts);
                 Assert.Contains("ALLI SIMPSON", texts);
@@ -115,7 +114,7 @@ namespace Seven.Tests
         {
             string root = Sandbox.Run(() =>
             {
-                Launch();
+                Ui.Launch();
                 Phone.Run(() => { User.Default.AddExtraHearts(20); return User.Default.Save(); }).Wait();
             });
             string local = Path.Combine(root, "LocalState", "UserProfile"), roaming = Path.Combine(root, "RoamingState", "UserProfile");
@@ -124,18 +123,18 @@ namespace Seven.Tests
 
             // Roaming newer but smaller: the local copy stays.
             Rewrite(roaming, 4, DateTime.UtcNow.AddHours(1));
-            Sandbox.Run(() => { Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
             // Roaming larger but older: the local copy stays.
             Rewrite(roaming, 400, DateTime.UtcNow.AddHours(-1));
-            Sandbox.Run(() => { Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
             // Roaming newer and larger: it wins and replaces the local copy.
             Rewrite(roaming, 500, DateTime.UtcNow.AddHours(1));
-            Sandbox.Run(() => { Launch(); Assert.Equal(500, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(500, User.Default.ExtraHearts); }, root);
             Assert.Contains("\"ExtraHearts\":500", File.ReadAllText(local));
             // No local copy: the roaming copy is read and copied back.
             File.Delete(local);
             Rewrite(roaming, 600, DateTime.UtcNow.AddHours(-2));
-            Sandbox.Run(() => { Launch(); Assert.Equal(600, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(600, User.Default.ExtraHearts); }, root);
             Assert.True(File.Exists(local));
         }
 
@@ -146,16 +145,9 @@ namespace Seven.Tests
         }
 
         // The first page shows once the profile and custom workouts are read (file I/O off the UI thread).
-        private static void Launch(params string[] args)
-        {
-            Ui.Launch(args);
-            for (int i = 0; i < 100 && Phone.Run(() => Phone.Page) == null; i++)
-                Thread.Sleep(50);
-        }
-
         private static string SectionInView()
         {
-            return Phone.Run(() => ((HubSection)typeof(Hub).GetField("inView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Phone.Find<Hub>("Hub"))).Name);
+            return Phone.Run(() => Phone.Find<Hub>("Hub").SectionsInView[0].Name);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 ServeZip("Cardio.zip", "cardio_1.png", "cardio_2.png");
-                Launch();
+                Ui.Launch();
                 Store.MarkPurchased("S_Cardio");
                 Ui.Click("Full Body");
                 Assert.Equal("SessionWorkoutsSelectorPage", Ui.PageName);
@@ -37,7 +37,7 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 ServeZip("Kung fu.zip", "start_1.mp3", "start_2.mp3");
-                Launch();
+                Ui.Launch();
                 Store.MarkPurchased("S_KungFu");
                 Ui.Click("VOICE OVER");
                 Ui.Click("Kung Fu Master");
@@ -56,7 +56,7 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 ServeZip("Core.zip", "core_1.png");
-                Launch();
+                Ui.Launch();
                 Ui.Click("Full Body");
                 Phone.ClickItem(Phone.Find<ListView>("WorkoutsListView"), Phone.Run(() => WorkoutFactory.Default.AvailableWorkouts.First(w => w.Id == WorkoutId.Core)));
                 Until(() => Ui.Shown("purchase").Count == 1);
@@ -82,7 +82,7 @@ namespace Seven.Tests
             {
                 ServeZip("Other.zip", "other.png");
                 Store.MarkPurchased("S_Strength");
-                Launch();
+                Ui.Launch();
                 Until(() => Ui.Shown("dialog").Count == 1);
                 Assert.Equal(string.Empty, Settings.Instance.ExtractedFilesList);
                 Assert.DoesNotContain(WorkoutId.Strength, User.Default.UnlockedWorkoutIds);
@@ -91,7 +91,7 @@ namespace Seven.Tests
             {
                 ServeZip("Strength.zip", "strength_1.png");
                 Store.MarkPurchased("S_Strength");
-                Launch();
+                Ui.Launch();
                 Until(() => Settings.Instance.ExtractedFilesList == "Strength.zip");
                 Assert.Contains(WorkoutId.Strength, User.Default.UnlockedWorkoutIds);
                 Assert.True(File.Exists(Path.Combine(ApplicationData.Current.LocalFolder.Path, "Illustrations", "strength_1.png")));
@@ -102,7 +102,7 @@ namespace Seven.Tests
             {
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
                 Store.MarkPurchased("S_Strength");
-                Launch();
+                Ui.Launch();
                 Assert.False(Phone.Run(() => InAppPurchaseManager.Instance.IsDownloading));
                 Assert.Empty(Ui.Shown("dialog"));
                 Assert.Equal("Strength.zip", Settings.Instance.ExtractedFilesList);
@@ -120,12 +120,6 @@ namespace Seven.Tests
                     using (var writer = new StreamWriter(zip.CreateEntry(entry).Open()))
                         writer.Write(entry == entries.Last() ? "two" : "one");
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", new BucketServer().Start(folder));
-        }
-
-        private static void Launch()
-        {
-            Ui.Launch();
-            Until(() => Phone.Page != null);
         }
 
         private static void Until(Func<bool> done)

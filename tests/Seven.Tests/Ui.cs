@@ -10,6 +10,9 @@ namespace Seven.Tests
         public static void Launch(params string[] args)
         {
             Phone.Launch<App>(args);
+            // The profile is read off the UI thread, so the first page may come after the first idle.
+            for (int i = 0; i < 100 && Phone.Run(() => Phone.Page) == null; i++)
+                Thread.Sleep(50);
         }
 
         public static List<string> Texts()

@@ -395,6 +395,7 @@ namespace Windows.UI.Xaml.Controls
 
         public Hub() { Sections = new Kids<HubSection>(this) { Changed = () => { if (inView == null && Sections.Count > 0) inView = Sections[0]; } }; }
         public IList<HubSection> Sections { get; }
+        public IList<HubSection> SectionsInView { get { return new List<HubSection> { inView }; } }
         public object Header { get; set; }
         public event SectionsInViewChangedEventHandler SectionsInViewChanged;
 
