@@ -219,11 +219,12 @@ namespace Seven.ViewModel {
 
                 dialog.Commands.Add(new UICommand(
                     resourceLoader.GetString("Ok").ToUpper(),
-                    new UICommandInvokedHandler((command) => {
+                    new UICommandInvokedHandler(async (command) => {
 
                         // The event is recorded only when OK is pressed. Dismissing the dialog any
                         // other way logs nothing.
                         User.Default.CurrentChallenge.AddEvent(EventType.Workout, System.DateTime.Now, 0);
+                        await User.Default.Save();
 
                         // Reminders are recomputed after the event is added, so the new workout is
                         // taken into account.
