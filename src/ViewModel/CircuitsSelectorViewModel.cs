@@ -41,6 +41,8 @@ namespace Seven.ViewModel
         /// </summary>
         public void Load()
         {
+            circuitsList = new ObservableCollection<Circuits>(Circuits.AllCircuits);
+            RaisePropertyChanged(() => CircuitsList);
             // If the stored count matches no entry, the selection is null and the stored count is
             // kept as it is.
             SelectedCircuits = CircuitsList.FirstOrDefault(c => c.Count == Settings.Instance.CircuitsCount);

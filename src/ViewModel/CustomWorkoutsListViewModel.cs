@@ -73,7 +73,7 @@ namespace Seven.ViewModel
 
             // A deleted workout that was selected is replaced by the first available workout, and
             // the main screen is refreshed.
-            if (Settings.Instance.SelectedWorkout == SelectedWorkout)
+            if (Settings.Instance.SelectedWorkout == null)
             {
                 Settings.Instance.SelectedWorkout = WorkoutFactory.Default.AvailableWorkouts.First();
                 App.Locator.MainViewModel.RefreshUI();

@@ -94,12 +94,13 @@ namespace Windows.Storage
     {
         public static Task<string> ReadTextAsync(StorageFile file)
         {
-            return IO.File.ReadAllTextAsync(file.Path);
+            return Task.FromResult(IO.File.ReadAllText(file.Path));
         }
 
         public static Task WriteTextAsync(StorageFile file, string contents)
         {
-            return IO.File.WriteAllTextAsync(file.Path, contents);
+            IO.File.WriteAllText(file.Path, contents);
+            return Task.CompletedTask;
         }
     }
 }
