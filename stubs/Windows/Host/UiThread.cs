@@ -135,7 +135,7 @@ namespace StandIn
         private long timerBaseline = Timer.ActiveCount;
 
         // Waits until the queue is drained and stays so: thread-pool work (Task.Delay, Task.Run) that
-        // posts back gets time to do so; real-time timers pending keep it waiting up to 2 s.
+        // posts back gets time to do so; real-time timers pending (above the fewest seen) keep it waiting up to 5 s.
         internal void WaitIdle()
         {
             if (Thread.CurrentThread == Thread) return;
@@ -148,10 +148,12 @@ namespace StandIn
                     if (failure != null) { var f = failure; failure = null; ExceptionDispatchInfo.Capture(f).Throw(); }
                     if (exiting) return;
                 }
-                bool timersPending = Timer.ActiveCount > timerBaseline;
-                if (quiet.ElapsedMilliseconds >= (timersPending ? 2000 : 30))
+                long active = Timer.ActiveCount;
+                if (active < timerBaseline) timerBaseline = active;
+                bool timersPending = active > timerBaseline;
+                if (quiet.ElapsedMilliseconds >= (timersPending ? 5000 : 30))
                 {
-                    if (timersPending) timerBaseline = Timer.ActiveCount;
+                    if (timersPending) timerBaseline = active;
                     return;
                 }
                 Thread.Sleep(5);
