@@ -163,7 +163,7 @@ namespace Seven.Tests
                 Store.MarkPurchased("S_Cardio");
                 var list = Phone.Run(() => Phone.FindAll<ListView>().First(l => l.ItemsSource == App.Locator.MainViewModel.Workouts));
                 Phone.Select(list, Phone.Run(() => App.Locator.MainViewModel.Workouts.First(w => w.Id == WorkoutId.Cardio)));
-                Until(() => Ui.Shown("toast").Count == 3);
+                Ui.Until(() => Ui.Shown("toast").Count == 3);
                 server.Stop();
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", null);
                 Assert.Equal("Cardio Unlocked", Ui.Shown("toast").Last());
@@ -217,7 +217,7 @@ namespace Seven.Tests
                 Assert.Equal("0 0 0 0 0 1 2", Chart());
                 Phone.Click(Phone.Find<AppBarButton>("btnShowCalendar"));
                 Assert.Equal("ChallengeCalendarPage", Ui.PageName);
-                Until(() => Phone.FindAll<WPControls.Calendar>().Count > 0);
+                Ui.Until(() => Phone.FindAll<WPControls.Calendar>().Count > 0);
                 var calendar = Phone.FindAll<WPControls.Calendar>().First(c => c.SelectedMonth == DateTime.Today.Month);
                 Phone.Run(() => calendar.SelectedDate = DateTime.Today.AddDays(-1));
                 Assert.Equal("1 CIRCUIT", Phone.Find<TextBlock>("lblCircuitsCount").Text);
@@ -228,8 +228,7 @@ namespace Seven.Tests
                 Phone.Click(Phone.Find<Button>("btnResetAllWorkouts"));
                 Phone.Answer("Reset");
                 Assert.Empty(Phone.Run(() => User.Default.Challenges));
-                Until(() => Chart() == "0 0 0 0 0 0 0");
-                Assert.Equal("0 0 0 0 0 0 0", Chart());
+                Ui.Until(() => Chart() == "0 0 0 0 0 0 0");
             });
         }
 
@@ -242,11 +241,6 @@ namespace Seven.Tests
             });
         }
 
-        private static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 200 && !condition(); i++)
-                Thread.Sleep(50);
-        }
 
         private static string Chart()
         {

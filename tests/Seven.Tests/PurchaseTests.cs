@@ -21,7 +21,7 @@ namespace Seven.Tests
                 Ui.Click("Full Body");
                 Assert.Equal("SessionWorkoutsSelectorPage", Ui.PageName);
                 Phone.ClickItem(Phone.Find<ListView>("WorkoutsListView"), Phone.Run(() => WorkoutFactory.Default.AvailableWorkouts.First(w => w.Id == WorkoutId.Cardio)));
-                Until(() => Settings.Instance.SelectedWorkout.Id == WorkoutId.Cardio);
+                Ui.Until(() => Settings.Instance.SelectedWorkout.Id == WorkoutId.Cardio);
                 string illustrations = Path.Combine(ApplicationData.Current.LocalFolder.Path, "Illustrations");
                 Assert.True(File.Exists(Path.Combine(illustrations, "cardio_1.png")));
                 Assert.Equal("two", File.ReadAllText(Path.Combine(illustrations, "cardio_2.png")));
@@ -43,7 +43,7 @@ namespace Seven.Tests
                 Ui.Click("Kung Fu Master");
                 Assert.Equal("InstructorDetailsPage", Ui.PageName);
                 Ui.Click("buy");
-                Until(() => !InstructorFactory.Default.KungFuMaster.IsLocked);
+                Ui.Until(() => !InstructorFactory.Default.KungFuMaster.IsLocked);
                 string folder = Path.Combine(ApplicationData.Current.LocalFolder.Path, "Instructors", "kungfu");
                 Assert.Equal("two", File.ReadAllText(Path.Combine(folder, "start_2.mp3")));
                 Assert.Equal("Kung fu.zip", Settings.Instance.ExtractedFilesList);
@@ -59,12 +59,12 @@ namespace Seven.Tests
                 Ui.Launch();
                 Ui.Click("Full Body");
                 Phone.ClickItem(Phone.Find<ListView>("WorkoutsListView"), Phone.Run(() => WorkoutFactory.Default.AvailableWorkouts.First(w => w.Id == WorkoutId.Core)));
-                Until(() => Ui.Shown("purchase").Count == 1);
+                Ui.Until(() => Ui.Shown("purchase").Count == 1);
                 Phone.Back();
                 Ui.Click("VOICE OVER");
                 Ui.Click("Hippie");
                 Ui.Click("buy");
-                Until(() => Ui.Shown("purchase").Count == 2);
+                Ui.Until(() => Ui.Shown("purchase").Count == 2);
                 Assert.Equal(new[] { "S_Core: NotPurchased", "S_Hippie: NotPurchased" }, Ui.Shown("purchase"));
                 Assert.Equal(WorkoutId.FullBody, Settings.Instance.SelectedWorkout.Id);
                 Assert.True(WorkoutFactory.Default.AvailableWorkouts.First(w => w.Id == WorkoutId.Core).IsLocked);
@@ -83,7 +83,7 @@ namespace Seven.Tests
                 ServeZip("Other.zip", "other.png");
                 Store.MarkPurchased("S_Strength");
                 Ui.Launch();
-                Until(() => Ui.Shown("dialog").Count == 1);
+                Ui.Until(() => Ui.Shown("dialog").Count == 1);
                 Assert.Equal(string.Empty, Settings.Instance.ExtractedFilesList);
                 Assert.DoesNotContain(WorkoutId.Strength, User.Default.UnlockedWorkoutIds);
             });
@@ -92,10 +92,10 @@ namespace Seven.Tests
                 ServeZip("Strength.zip", "strength_1.png");
                 Store.MarkPurchased("S_Strength");
                 Ui.Launch();
-                Until(() => Settings.Instance.ExtractedFilesList == "Strength.zip");
+                Ui.Until(() => Settings.Instance.ExtractedFilesList == "Strength.zip");
                 Assert.Contains(WorkoutId.Strength, User.Default.UnlockedWorkoutIds);
                 Assert.True(File.Exists(Path.Combine(ApplicationData.Current.LocalFolder.Path, "Illustrations", "strength_1.png")));
-                Until(() => File.ReadAllText(Path.Combine(ApplicationData.Current.LocalFolder.Path, "UserProfile")).Contains("\"UnlockedWorkoutIds\":[0,9,7]"));
+                Ui.Until(() => File.ReadAllText(Path.Combine(ApplicationData.Current.LocalFolder.Path, "UserProfile")).Contains("\"UnlockedWorkoutIds\":[0,9,7]"));
             }, root);
             // Already extracted: no second download, so no bucket is needed and no error is shown.
             Sandbox.Run(() =>
@@ -122,11 +122,5 @@ namespace Seven.Tests
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", new BucketServer().Start(folder));
         }
 
-        private static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 200 && !Phone.Run(done); i++)
-                Thread.Sleep(50);
-            Assert.True(Phone.Run(done));
-        }
     }
 }

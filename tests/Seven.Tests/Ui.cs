@@ -1,6 +1,7 @@
 using StandIn;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Controls.Primitives;
+using Xunit;
 
 namespace Seven.Tests
 {
@@ -13,6 +14,14 @@ namespace Seven.Tests
             // The profile is read off the UI thread, so the first page may come after the first idle.
             for (int i = 0; i < 100 && Phone.Run(() => Phone.Page) == null; i++)
                 Thread.Sleep(50);
+        }
+
+        /// <summary>Waits up to 10 s for work the app finishes off the UI thread, then asserts it is done.</summary>
+        public static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !Phone.Run(done); i++)
+                Thread.Sleep(50);
+            Assert.True(Phone.Run(done));
         }
 
         public static List<string> Texts()
