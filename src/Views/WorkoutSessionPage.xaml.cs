@@ -354,6 +354,7 @@ namespace Seven.Views
                 if (!ViewModel.IsCompleted && ViewModel.CompletedStepsCount > 0)
                 {
                     ViewModel.SaveCurrentProgress();
+                    Seven.Model.User.Default.Save();
                 }
 
                 ViewModel.Cleanup();

@@ -133,16 +133,20 @@ namespace Seven.Tests
         [Fact]
         public void BackAfterOneOfTwoCircuitsRecordsOneCircuitAndBeforeNone()
         {
-            Sandbox.Run(() =>
+            string root = Sandbox.Run(() =>
             {
                 var vm = Start(2, sound: false);
                 SkipTo(vm, 22);
                 RunUntil(vm, () => vm.CurrentStep.IsInterCircuitRestStep);
                 Phone.Back();
                 Assert.Equal("HubPage", Ui.PageName);
+            });
+            Sandbox.Run(() =>
+            {
+                Ui.Launch();
                 var e = Phone.Run(() => User.Default.CurrentChallenge.Events.Single());
                 Assert.Equal((EventType.Workout, DateTime.Today, 1), (e.Type, e.Date.Date, e.CircuitsCount));
-            });
+            }, root);
             Sandbox.Run(() =>
             {
                 var vm = Start(2, sound: false);
