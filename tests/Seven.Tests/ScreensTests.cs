@@ -42,7 +42,7 @@ namespace Seven.Tests
                 Assert.Equal("Legs", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));
                 // Delete the selected one: Full Body is selected instead.
                 Ui.Click("my own");
-                Phone.Hold(Phone.FindAll<StackPanel>().First(p => p.DataContext == legs));
+                Phone.Hold(Phone.FindAll<StackPanel>().First(p => ReferenceEquals(p.DataContext, legs)));
                 Phone.Click(Phone.FindAll<MenuFlyoutItem>().First(i => i.Text == "Delete"));
                 Assert.DoesNotContain("Legs", Ui.Texts());
                 Assert.Equal("Full Body", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));

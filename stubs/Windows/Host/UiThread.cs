@@ -26,7 +26,7 @@ namespace StandIn
 
         private UiThread(bool virtualClock) { this.virtualClock = virtualClock; }
 
-        internal static UiThread Current
+        internal static new UiThread Current
         {
             get { return current ?? throw new InvalidOperationException("The app is not running (no Application.Start or Phone.Launch)."); }
         }

@@ -501,7 +501,7 @@ namespace Windows.UI.Xaml.Controls.Primitives
             }
         }
 
-        public event RangeBaseValueChangedEventHandler ValueChanged;
+        public new event RangeBaseValueChangedEventHandler ValueChanged;
     }
 
     public class FlyoutBase : DependencyObject
