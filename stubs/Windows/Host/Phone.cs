@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using System.Threading;
 using Windows.Phone.UI.Input;
 using Windows.UI.Xaml;
@@ -22,16 +20,6 @@ namespace StandIn
         private static Thread thread;
 
         public static void Launch<TApp>(params string[] args) where TApp : Application, new() { Launch(typeof(TApp), args); }
-
-        // Finds the app (the Application subclass with the generated Main) among the loaded assemblies.
-        public static void Launch(params string[] args)
-        {
-            var alc = AssemblyLoadContext.GetLoadContext(typeof(Phone).Assembly) ?? AssemblyLoadContext.Default;
-            var app = alc.Assemblies.Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "Windows")).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .FirstOrDefault(t => t.IsSubclassOf(typeof(Application)) && !t.IsAbstract && t.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public) != null);
-            if (app == null) throw new InvalidOperationException("No Application subclass with Main is loaded.");
-            Launch(app, args);
-        }
 
         private static void Launch(Type app, string[] args)
         {
@@ -53,8 +41,6 @@ namespace StandIn
             ui.WaitIdle();
             return result;
         }
-
-        public static void WaitIdle() { Ui.WaitIdle(); }
 
         public static void Advance(TimeSpan by) { Ui.Advance(by); }
 

@@ -25,8 +25,6 @@ namespace Windows.UI.Xaml.Controls
     }
 
     public enum Orientation { Vertical, Horizontal }
-    public enum ScrollMode { Disabled, Enabled, Auto }
-    public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
     public enum MediaElementState { Closed, Opening, Buffering, Playing, Paused, Stopped }
     public enum ContentDialogResult { None, Primary, Secondary }
 
@@ -39,10 +37,8 @@ namespace Windows.UI.Xaml.Controls
         public Thickness Padding { get; set; }
         public double FontSize { get; set; } = 15;
         public FontFamily FontFamily { get; set; }
-        public FontWeight FontWeight { get; set; }
         public FontStretch FontStretch { get; set; }
         public HorizontalAlignment HorizontalContentAlignment { get; set; }
-        public VerticalAlignment VerticalContentAlignment { get; set; }
         public bool IsEnabled { get { return G(true); } set { S(value, true); } }
 
         public bool Focus(FocusState value)
@@ -120,9 +116,7 @@ namespace Windows.UI.Xaml.Controls
         public IList<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
         public IList<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
         public static void SetRow(FrameworkElement element, int value) { element.S(value, name: "Grid.Row"); }
-        public static int GetRow(FrameworkElement element) { return element.G(0, "Grid.Row"); }
         public static void SetColumn(FrameworkElement element, int value) { element.S(value, name: "Grid.Column"); }
-        public static int GetColumn(FrameworkElement element) { return element.G(0, "Grid.Column"); }
         public static void SetRowSpan(FrameworkElement element, int value) { element.S(value, name: "Grid.RowSpan"); }
         public static void SetColumnSpan(FrameworkElement element, int value) { element.S(value, name: "Grid.ColumnSpan"); }
     }
@@ -134,10 +128,7 @@ namespace Windows.UI.Xaml.Controls
 
     public class Canvas : Panel
     {
-        public static void SetLeft(UIElement element, double length) { element.S(length, name: "Canvas.Left"); }
-        public static void SetTop(UIElement element, double length) { element.S(length, name: "Canvas.Top"); }
         public static void SetZIndex(UIElement element, int value) { element.S(value, name: "Canvas.ZIndex"); }
-        public static int GetZIndex(UIElement element) { return element.G(0, "Canvas.ZIndex"); }
     }
 
     [ContentProperty(Name = "Child")]
@@ -172,10 +163,6 @@ namespace Windows.UI.Xaml.Controls
 
     public sealed class ScrollViewer : ContentControl
     {
-        public ScrollMode HorizontalScrollMode { get; set; }
-        public ScrollMode VerticalScrollMode { get; set; } = ScrollMode.Enabled;
-        public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
-        public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Visible;
         public SnapPointsAlignment HorizontalSnapPointsAlignment { get; set; }
         public SnapPointsType HorizontalSnapPointsType { get; set; }
         public bool IsScrollInertiaEnabled { get; set; } = true;
@@ -202,7 +189,6 @@ namespace Windows.UI.Xaml.Controls
     {
         public string Text { get { return G(""); } set { S(value ?? "", ""); } }
         public double FontSize { get; set; } = 15;
-        public FontWeight FontWeight { get; set; }
         public FontFamily FontFamily { get; set; }
         public Brush Foreground { get; set; }
         public TextWrapping TextWrapping { get; set; } = TextWrapping.NoWrap;
@@ -216,7 +202,6 @@ namespace Windows.UI.Xaml.Controls
     {
         public string Text { get { return G(""); } set { if (S(value ?? "", "")) TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }); } }
         public string PlaceholderText { get; set; }
-        public int MaxLength { get; set; }
         public event TextChangedEventHandler TextChanged;
         public void SelectAll() { }
     }
@@ -515,15 +500,11 @@ namespace Windows.UI.Xaml.Controls.Primitives
 
         public static FlyoutBase GetAttachedFlyout(FrameworkElement element) { return element.AttachedFlyout; }
 
-        public static void ShowAttachedFlyout(FrameworkElement flyoutOwner) { flyoutOwner.AttachedFlyout?.ShowAt(flyoutOwner); }
-
         public void ShowAt(FrameworkElement placementTarget)
         {
             var menu = this as MenuFlyout;
             StandIn.Screen.Show("flyout", menu == null ? "" : "[" + string.Join("] [", menu.Items.OfType<MenuFlyoutItem>().Select(i => i.Text)) + "]");
         }
-
-        public void Hide() { }
     }
 
     public class Selector : ItemsControl

@@ -10,20 +10,6 @@ using Windows.UI.Xaml.Media;
 namespace Windows.UI.Text
 {
     public enum FontStretch { Undefined, UltraCondensed, ExtraCondensed, Condensed, SemiCondensed, Normal, SemiExpanded, Expanded, ExtraExpanded, UltraExpanded }
-
-    public struct FontWeight
-    {
-        public ushort Weight;
-    }
-
-    public static class FontWeights
-    {
-        public static FontWeight Light { get { return new FontWeight { Weight = 300 }; } }
-        public static FontWeight SemiLight { get { return new FontWeight { Weight = 350 }; } }
-        public static FontWeight Normal { get { return new FontWeight { Weight = 400 }; } }
-        public static FontWeight SemiBold { get { return new FontWeight { Weight = 600 }; } }
-        public static FontWeight Bold { get { return new FontWeight { Weight = 700 }; } }
-    }
 }
 
 namespace Windows.UI.Xaml.Media
@@ -119,7 +105,6 @@ namespace Windows.UI.Xaml.Media.Animation
         public double? From { get; set; }
         public double? To { get; set; }
         public bool EnableDependentAnimation { get; set; }
-        public EasingFunctionBase EasingFunction { get; set; }
     }
 
     [ContentProperty(Name = "Children")]

@@ -65,7 +65,6 @@ namespace Windows.UI.Xaml
     public sealed class SizeChangedEventArgs : RoutedEventArgs
     {
         public Size NewSize { get; internal set; }
-        public Size PreviousSize { get; internal set; }
     }
 
     public class ResourceDictionary : Dictionary<object, object>
@@ -136,7 +135,6 @@ namespace Windows.UI.Xaml
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
-        public object Tag { get; set; }
         public ElementTheme RequestedTheme { get; set; }
         public global::System.Uri BaseUri { get; internal set; } = new global::System.Uri("ms-appx:///");
 
