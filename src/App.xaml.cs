@@ -44,6 +44,8 @@ namespace Seven
             LaunchedFromAchievementToast = e.Arguments == "achievementToast";
 
             await User.LoadDefaultUser();
+            // Keeps the week chart in step with new workouts.
+            Locator.TrackPanelViewModel.Load();
             await WorkoutFactory.Default.LoadCustomWorkouts();
 
             var rootFrame = Window.Current.Content as Frame;

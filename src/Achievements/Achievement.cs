@@ -6,6 +6,7 @@ using Seven.Challenge;
 using Seven.Common;
 using Seven.DataSource;
 using Seven.Model;
+using Seven.UI;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Notifications;

@@ -19,14 +19,6 @@ namespace Seven.Model
 
         public string ThumbnailPath { get { return ExerciseFactory.Default.GetThumbnailPath(Id); } }
 
-        public string LargeThumbnailPath { get { return ExerciseFactory.Default.GetLargeThumbnailPath(Id); } }
-
         public string IllustrationPath { get { return ExerciseFactory.Default.GetIllustrationPath(Id); } }
-
-        public string LargeIllustrationPath { get { return ExerciseFactory.Default.GetLargeIllustrationPath(Id); } }
-
-        public string IconPath { get { return ExerciseFactory.Default.GetIconPath(Id); } }
-
-        public string LargeIconPath { get { return ExerciseFactory.Default.GetLargeIconPath(Id); } }
     }
 }

@@ -118,10 +118,6 @@ namespace Seven.ViewModel
 
         public void LoadData()
         {
-            // parse all available achievements and create achievement info object based on it
-            this.Achievements = new ObservableCollection<AchievementInfo>(AchievementFactory.Default.AvailableAchievementsInfo);
-            
-
             // mark every achievement the user has been awarded
             User.Default.Achievements.SkipWhile(aId =>
             {
@@ -134,6 +130,9 @@ namespace Seven.ViewModel
                 return true;
             }).ToList();
             
+
+            // parse all available achievements and create achievement info object based on it
+            this.Achievements = new ObservableCollection<AchievementInfo>(AchievementFactory.Default.AvailableAchievementsInfo);
 
             // set current awarded achievement / total achievement percentage
             int totalAchievement = this.Achievements.Count;

@@ -560,6 +560,7 @@ namespace Seven.ViewModel
                 return;
 
             CurrentSession.Reset();
+            CompletedStepsCount = 0;
             CurrentStep = CurrentSession.CurrentStep;
             OnScrollingNeeded(CurrentStep);
             // Setting IsStarting to true brings the start countdown back. Clearing it later

@@ -67,9 +67,9 @@ namespace Seven.Views
         private bool LoadMonths()
         {
             var challenge = User.Default.CurrentChallenge;
-            // With no current challenge, the range starts today, so only the current and next
+            // With no current challenge, the range starts this month, so only the current and next
             // month are shown.
-            var chStartDate = challenge == null ? DateTime.Now.WithoutTime() : challenge.StartDate.GetValueOrDefault().WithoutDayTime();
+            var chStartDate = challenge == null ? DateTime.Now.WithoutDayTime() : challenge.StartDate.GetValueOrDefault().WithoutDayTime();
             DateTime chEndDate = DateTime.Now.WithoutDayTime();
 
             var todayInCh = chEndDate.Month == chStartDate.Month && chEndDate.Year == chStartDate.Year;

@@ -1,6 +1,5 @@
 using Seven.Common;
 using Seven.ViewModel;
-using Windows.UI.Xaml;
 using Windows.UI.Xaml.Navigation;
 
 namespace Seven.Views
@@ -28,18 +27,6 @@ namespace Seven.Views
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             navigationHelper.OnNavigatedFrom(e);
-        }
-
-        /// <summary>
-        /// An unlocked instructor becomes the session's; a locked one has to be bought first.
-        /// </summary>
-        private void BtnSelect_OnClick(object sender, RoutedEventArgs e)
-        {
-            var instructor = ViewModel.SelectedInstructor;
-            if (instructor != null && !instructor.IsLocked)
-            {
-                Settings.Instance.Instructor = instructor;
-            }
         }
     }
 }

@@ -22,17 +22,7 @@ namespace Seven.Views
         {
             InitializeComponent();
             navigationHelper = new NavigationHelper(this);
-            navigationHelper.LoadState += navigationHelper_LoadState;
-            navigationHelper.SaveState += navigationHelper_SaveState;
             App.Locator.InstructorDetailsViewModel.InstructorBought += InstructorDetailsViewModel_InstructorBought;
-        }
-
-        private void navigationHelper_LoadState(object sender, LoadStateEventArgs e)
-        {
-        }
-
-        private void navigationHelper_SaveState(object sender, SaveStateEventArgs e)
-        {
         }
 
         /// <summary>

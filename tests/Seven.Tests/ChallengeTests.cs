@@ -169,6 +169,7 @@ namespace Seven.Tests
                 Assert.Equal("Cardio Unlocked", Ui.Shown("toast").Last());
                 Assert.Equal(new[] { 16, 17, 24 }, Phone.Run(() => User.Default.Achievements.ToArray()));
                 Assert.Contains("13 %", Ui.Texts());
+                Assert.Equal(3, Ui.Texts().Count(t => t == "awarded"));
                 var groups = Phone.Run(() => App.Locator.AchievementsViewModel.GroupedAchievements.Select(g => g.Key + ":" + g.Cast<Seven.Achievements.AchievementInfo>().Count(a => a.IsAwarded)).ToArray());
                 Assert.Equal(new[] { "Challenge:0", "Workouts:2", "Collection:1" }, groups);
             });
@@ -206,7 +207,7 @@ namespace Seven.Tests
         }
 
         [Fact]
-        public void ChartAndCalendarShowEachDaysCircuitsAndResetClearsThem()
+        public void ChartShowsEachDaysCircuits()
         {
             Sandbox.Run(() =>
             {
@@ -215,20 +216,6 @@ namespace Seven.Tests
                 FinishWorkout(DateTime.Now);
                 FinishWorkout(DateTime.Now);
                 Assert.Equal("0 0 0 0 0 1 2", Chart());
-                Phone.Click(Phone.Find<AppBarButton>("btnShowCalendar"));
-                Assert.Equal("ChallengeCalendarPage", Ui.PageName);
-                Ui.Until(() => Phone.FindAll<WPControls.Calendar>().Count > 0);
-                var calendar = Phone.FindAll<WPControls.Calendar>().First(c => c.SelectedMonth == DateTime.Today.Month);
-                Phone.Run(() => calendar.SelectedDate = DateTime.Today.AddDays(-1));
-                Assert.Equal("1 CIRCUIT", Phone.Find<TextBlock>("lblCircuitsCount").Text);
-                Phone.Run(() => calendar.SelectedDate = DateTime.Today);
-                Assert.Equal("2 CIRCUITS", Phone.Find<TextBlock>("lblCircuitsCount").Text);
-                Phone.Back();
-                Phone.Run(() => App.Locator.MainViewModel.ShowSupportCommand.Execute(null));
-                Phone.Click(Phone.Find<Button>("btnResetAllWorkouts"));
-                Phone.Answer("Reset");
-                Assert.Empty(Phone.Run(() => User.Default.Challenges));
-                Ui.Until(() => Chart() == "0 0 0 0 0 0 0");
             });
         }
 

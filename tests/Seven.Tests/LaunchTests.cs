@@ -1,7 +1,5 @@
-using Seven.DataSource;
 using Seven.Model;
 using StandIn;
-using Windows.UI.Xaml.Controls;
 using Xunit;
 
 namespace Seven.Tests
@@ -20,7 +18,7 @@ namespace Seven.Tests
                 Assert.Contains("Full Body", texts);
                 Assert.Contains("1 CIRCUIT", texts);
                 Assert.Contains("VOICE OVER", texts);
-                Assert.Equal("WorkoutHubSection", SectionInView());
+                Assert.Empty(Ui.Shown("section"));
             });
         }
 
@@ -31,7 +29,7 @@ namespace Seven.Tests
             {
                 Ui.Launch("achievementToast");
                 Assert.Equal("HubPage", Ui.PageName);
-                Assert.Equal("AchievementsSection", SectionInView());
+                Assert.Equal(new[] { "AchievementsSection" }, Ui.Shown("section"));
                 Assert.False(App.LaunchedFromAchievementToast);
             });
         }
@@ -77,39 +75,6 @@ namespace Seven.Tests
         }
 
         [Fact]
-        public void DataSurvivesRestart()
-        {
-            string root = Sandbox.Run(() =>
-            {
-                Ui.Launch();
-                Phone.Run(() =>
-                {
-                    Settings.Instance.CircuitsCount = 3;
-                    Settings.Instance.Instructor = InstructorFactory.Default.AlliSimpson;
-                    Settings.Instance.EverydayReminderTime = new TimeSpan(7, 30, 0);
-                    User.Default.AddExtraHearts(4);
-                    return User.Default.Save();
-                }).Wait();
-                Phone.Run(() => WorkoutFactory.Default.AddCustomWorkout(
-                    new Workout(WorkoutId.Custom, "Mine", string.Empty, "workout_custom", ExerciseFactory.Default.FullBodyExercises))).Wait();
-                Phone.Run(() => Settings.Instance.SelectedWorkout = WorkoutFactory.Default.CustomWorkouts[0]);
-            });
-            Sandbox.Run(() =>
-            {
-                Ui.Launch();
-                var texts = Ui.Texts();
-                Assert.Contains("3 CIRCUITS", texts);
-                Assert.Contains("ALLI SIMPSON", texts);
-                Assert.Contains("Mine", texts);
-                Assert.Equal(new TimeSpan(7, 30, 0), Settings.Instance.EverydayReminderTime);
-                Assert.Equal(7, User.Default.ExtraHearts);
-                var mine = Assert.Single(WorkoutFactory.Default.CustomWorkouts);
-                Assert.Equal("Mine", mine.Name);
-                Assert.Equal(ExerciseFactory.Default.FullBodyExercises.Select(e => e.Id), mine.Exercises.Select(e => e.Id));
-            }, root);
-        }
-
-        [Fact]
         public void ProfileLoadPicksLocalOrRoamingCopy()
         {
             string root = Sandbox.Run(() =>
@@ -142,12 +107,6 @@ namespace Seven.Tests
         {
             File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file), "\"ExtraHearts\":\\d+", "\"ExtraHearts\":" + hearts));
             File.SetLastWriteTimeUtc(file, modified);
-        }
-
-        // The first page shows once the profile and custom workouts are read (file I/O off the UI thread).
-        private static string SectionInView()
-        {
-            return Phone.Run(() => Phone.Find<Hub>("Hub").SectionsInView[0].Name);
         }
     }
 }

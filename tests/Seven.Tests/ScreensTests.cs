@@ -19,7 +19,9 @@ namespace Seven.Tests
                 Ui.Click("Full Body");
                 Ui.Click("my own");
                 Assert.Equal("CustomWorkoutsListPage", Ui.PageName);
+                Assert.Contains("No custom workouts yet", Ui.Texts());
                 NewWorkout("Legs", 12);
+                Assert.DoesNotContain("No custom workouts yet", Ui.Texts());
                 NewWorkout("  ", 5);
                 string file = File.ReadAllText(Path.Combine(Phone.Run(() => ApplicationData.Current.LocalFolder.Path), "CustomWorkouts"));
                 Assert.Contains("Legs", file);
@@ -48,11 +50,13 @@ namespace Seven.Tests
                 Assert.Equal("Full Body", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));
                 Phone.Back();
                 Assert.Equal(new[] { "Arms" }, offered());
+                Phone.ClickItem(list, Phone.Run(() => list.Items.Cast<Workout>().First(w => w.Name == "Arms")));
             });
             Sandbox.Run(() =>
             {
                 Ui.Launch();
                 Assert.Equal(new[] { "Arms:12" }, Phone.Run(() => WorkoutFactory.Default.CustomWorkouts.Select(w => w.Name + ":" + w.Exercises.Count).ToList()));
+                Assert.Contains("Arms", Ui.Texts());
             }, root);
         }
 
@@ -66,6 +70,8 @@ namespace Seven.Tests
                 Ui.Click("my own");
                 NewWorkout("Other", 12);
                 Phone.Click(Phone.Find<AppBarButton>("btnAdd"));
+                Assert.Equal("lstExercises", Lists());
+                Assert.Throws<InvalidOperationException>(() => Ui.Button("Change exercises"));
                 var exercises = Phone.Find<ListView>("lstExercises");
                 foreach (var e in Phone.Run(() => exercises.Items.Take(13).ToList()))
                     Phone.Select(exercises, e);
@@ -82,7 +88,14 @@ namespace Seven.Tests
                 Assert.Equal("Twelve", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));
                 // Editing the selected workout down to 11 exercises selects Full Body.
                 Phone.ClickItem(Phone.Find<ListView>("lstWorkouts"), twelve);
+                Assert.Equal("lstCompleteWorkoutExercises", Lists());
+                Assert.Equal(12, Phone.Run(() => Phone.Find<ListView>("lstCompleteWorkoutExercises").Items.Count));
                 Ui.Click("Change exercises");
+                Assert.Equal("lstExercises", Lists());
+                Phone.Click(Phone.Find<AppBarToggleButton>("btnReorder"));
+                Assert.Equal("lstReorderExercises", Lists());
+                Assert.Equal(ListViewReorderMode.Enabled, Phone.Find<ListView>("lstReorderExercises").ReorderMode);
+                Phone.Click(Phone.Find<AppBarToggleButton>("btnReorder"));
                 exercises = Phone.Find<ListView>("lstExercises");
                 Phone.Select(exercises, Phone.Run(() => exercises.SelectedItems[0]));
                 Phone.Click(Phone.Find<AppBarButton>("btnSave"));
@@ -97,9 +110,9 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 Ui.Launch();
-                Phone.Click(Phone.Find<AppBarButton>("btnRecordWorkout"));
-                Assert.Contains("You need to start", Ui.Shown("dialog").Last());
-                Phone.Answer("close");
+                Phone.Click(Phone.Find<AppBarButton>("btnShowCalendar"));
+                Assert.Equal(new[] { DateTime.Today.Month, DateTime.Today.AddMonths(1).Month }, Phone.FindAll<WPControls.Calendar>().Select(c => c.SelectedMonth));
+                Phone.Back();
                 Phone.Run(() => User.Default.StartNewChallenge(DateTime.Today.AddMonths(-2)).AddEvent(Seven.Challenge.EventType.Workout, DateTime.Now, 2));
                 Phone.Click(Phone.Find<AppBarButton>("btnRecordWorkout"));
                 Phone.Answer("OK");
@@ -277,6 +290,12 @@ namespace Seven.Tests
         {
             return Phone.Run(() => new ToastNotifier().GetScheduledToastNotifications().Where(t => t.Id.StartsWith(id)).OrderBy(t => t.Id)
                 .Select(t => t.DeliveryTime.DateTime + " " + t.Content.GetElementsByTagName("text")[0].InnerText).ToList());
+        }
+
+        // The exercise lists the editor shows.
+        private static string Lists()
+        {
+            return string.Join(" ", Phone.FindAll<ListView>().Select(l => l.Name));
         }
 
         private static void NewWorkout(string name, int count, bool add = true)

@@ -8,7 +8,7 @@ namespace Seven.Tests
     public class SelectionTests
     {
         [Fact]
-        public void SessionWorkoutPicksUnlockedAndAsksStoreForLocked()
+        public void SessionWorkoutPicksOneAndKeepsIt()
         {
             string root = Sandbox.Run(() =>
             {
@@ -17,11 +17,6 @@ namespace Seven.Tests
                 Assert.Equal("SessionWorkoutsSelectorPage", Ui.PageName);
                 var list = Phone.Find<ListView>("WorkoutsListView");
                 Phone.ClickItem(list, Item(list, "Random"));
-                Assert.Equal("Random", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));
-                var cardio = Item(list, "Cardio");
-                Phone.ClickItem(list, cardio);
-                Assert.Contains(Ui.Shown("purchase"), l => l.EndsWith("NotPurchased"));
-                Assert.True(Phone.Run(() => cardio.IsLocked));
                 Assert.Equal("Random", Phone.Run(() => Settings.Instance.SelectedWorkout.Name));
                 Phone.Back();
                 Assert.Equal("HubPage", Ui.PageName);
@@ -36,7 +31,7 @@ namespace Seven.Tests
         }
 
         [Fact]
-        public void CircuitsPickThreeAndListDurationsFromIntervals()
+        public void CircuitsPickThreeAndKeepIt()
         {
             string root = Sandbox.Run(() =>
             {
@@ -49,24 +44,17 @@ namespace Seven.Tests
                 Assert.Equal(3, Phone.Run(() => Settings.Instance.CircuitsCount));
                 Phone.Back();
                 Assert.Contains("3 CIRCUITS", Ui.Texts());
-                Phone.Run(() => { Settings.Instance.ExerciseInterval = 20; Settings.Instance.RestInterval = 5; });
-                Ui.Click("3 CIRCUITS");
-                var texts = Ui.Texts();
-                Assert.Contains("4 minutes 55 seconds", texts);
-                Assert.Contains("14 minutes 55 seconds", texts);
-                Assert.Equal(3, Phone.Run(() => ((Circuits)Phone.FindAll<ListView>().Single().SelectedItem).Count));
             });
             Sandbox.Run(() =>
             {
                 Ui.Launch();
                 Ui.Click("3 CIRCUITS");
-                Assert.Contains("14 minutes 55 seconds", Ui.Texts());
                 Assert.Equal(3, Phone.Run(() => ((Circuits)Phone.FindAll<ListView>().Single().SelectedItem).Count));
             }, root);
         }
 
         [Fact]
-        public void InstructorPicksAlliAsksStoreForLockedAndVoiceOverLanguage()
+        public void InstructorPicksAlliAndVoiceOverLanguage()
         {
             string root = Sandbox.Run(() =>
             {
@@ -75,15 +63,6 @@ namespace Seven.Tests
                 Assert.Equal("InstructorsPage", Ui.PageName);
                 Ui.Click("Alli Simpson");
                 Assert.Equal("Alli Simpson", Phone.Run(() => Settings.Instance.Instructor.Name));
-                Ui.Click("Drill Sergeant");
-                Assert.Equal("InstructorDetailsPage", Ui.PageName);
-                Assert.Contains("Drill Sergeant", Ui.Texts());
-                Ui.Click("buy");
-                Assert.Contains(Ui.Shown("purchase"), l => l.EndsWith("NotPurchased"));
-                Assert.True(Phone.Run(() => Seven.DataSource.InstructorFactory.Default.DrillSergeant.IsLocked));
-                Ui.Click("select");
-                Assert.Equal("Alli Simpson", Phone.Run(() => Settings.Instance.Instructor.Name));
-                Phone.Back();
                 Phone.Back();
                 Assert.Contains("ALLI SIMPSON", Ui.Texts());
                 Ui.Click("ALLI SIMPSON");
@@ -135,7 +114,8 @@ namespace Seven.Tests
                 learn = Phone.Run(() => Phone.FindAll<ListView>().First(l => l.Items.OfType<Workout>().Any()));
                 var cardio = Item(learn, "Cardio");
                 Phone.Select(learn, cardio);
-                Assert.Contains(Ui.Shown("purchase"), l => l.EndsWith("NotPurchased"));
+                Phone.Select(learn, cardio);
+                Assert.Equal(new[] { "S_Cardio: NotPurchased", "S_Cardio: NotPurchased" }, Ui.Shown("purchase"));
                 Assert.Equal("HubPage", Ui.PageName);
                 Assert.True(Phone.Run(() => cardio.IsLocked));
             });

@@ -105,6 +105,8 @@ namespace Seven.Tests
             {
                 var vm = Start(2);
                 RunUntil(vm, () => vm.CurrentStep.IsRunning);
+                Assert.False(Ui.Button("Repeat").IsEnabled);
+                Assert.False(Ui.Button("Share").IsEnabled);
                 Tap();
                 Phone.Advance(TimeSpan.FromSeconds(3));
                 Assert.Equal((TimerState.Paused, 11), Phone.Run(() => (vm.CurrentStep.State, vm.CurrentStep.RemainingSeconds)));
@@ -122,6 +124,11 @@ namespace Seven.Tests
                 Ui.Click("Details");
                 Phone.Advance(TimeSpan.FromSeconds(2));
                 Assert.Equal((TimerState.Paused, 4), Phone.Run(() => (vm.CurrentStep.State, vm.CurrentStep.RemainingSeconds)));
+                var next = Phone.Run(() => ((WorkoutSessionExerciseStep)vm.SessionSteps[2]).Exercise);
+                Assert.Contains(next.Description, Ui.Texts());
+                Ui.Click("Details");
+                Assert.DoesNotContain(next.Description, Ui.Texts());
+                Assert.Equal(TimerState.Paused, Phone.Run(() => vm.CurrentStep.State));
                 Phone.Click(Phone.Find<Button>("btnPrevious"));
                 Assert.Equal((0, TimerState.Paused, 11), Phone.Run(() => (vm.CurrentStepIndex, vm.CurrentStep.State, vm.CurrentStep.RemainingSeconds)));
                 for (int i = 0; i < 25; i++) Phone.Click(Phone.Find<Button>("btnNext"));
@@ -207,14 +214,16 @@ namespace Seven.Tests
             Sandbox.Run(() =>
             {
                 // Instructor sound off: no whistle is waited for, none vibrates.
-                var vm = Start(1, sound: false);
+                var vm = Start(2, sound: false);
+                var countdown = Phone.Find<SimpleCountDownTimer>("CountDownTimer");
                 SkipTo(vm, 22);
+                RunUntil(vm, () => vm.CurrentStepIndex == 24 && vm.CurrentStep.IsRunning);
+                SkipTo(vm, 46);
                 RunUntil(vm, () => vm.IsCompleted);
                 Assert.Empty(sounds);
                 Assert.Empty(Ui.Shown("vibrate"));
                 Ui.Click("Share");
                 Assert.Contains(Ui.Shown("email"), m => m.Contains("I just finished a workout on day 1 of my 7 Month Challenge!"));
-                var countdown = Phone.Find<SimpleCountDownTimer>("CountDownTimer");
                 Assert.Equal(Visibility.Collapsed, Phone.Run(() => countdown.Visibility));
                 Ui.Click("Repeat");
                 Assert.Equal((true, 0, Visibility.Visible), Phone.Run(() => (vm.IsStarting, vm.CurrentStepIndex, countdown.Visibility)));
@@ -223,6 +232,10 @@ namespace Seven.Tests
                 RunUntil(vm, () => vm.CurrentStep.IsRunning);
                 Phone.Advance(TimeSpan.FromSeconds(3));
                 Assert.Equal((0, 8), Phone.Run(() => (vm.CurrentStepIndex, vm.CurrentStep.RemainingSeconds)));
+                // Left in the first circuit of the repeat: nothing more is recorded.
+                Phone.Back();
+                Assert.Equal(2, Phone.Run(() => User.Default.CurrentChallenge.Events.Single().CircuitsCount));
+                Assert.DoesNotContain("3 Circuits", Ui.Shown("toast"));
             });
         }
     }

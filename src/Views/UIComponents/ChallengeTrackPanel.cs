@@ -27,8 +27,6 @@ namespace Seven.Views.UIComponents
 		{
 			this.InitializeComponent();
 			resourceLoader = new ResourceLoader();
-			// Keeps the week chart in step with new workouts.
-			App.Locator.TrackPanelViewModel.Load();
 		}
 
 		private void OnLoaded( object sender, RoutedEventArgs routedEventArgs )

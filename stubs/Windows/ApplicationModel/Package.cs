@@ -1,8 +1,8 @@
 // Stand-in for the Windows Runtime: Windows.ApplicationModel.Package (the app's version and its
 // install folder, which is the output folder beside the binary).
 using System;
-using System.Reflection;
 using Windows.Storage;
+using Windows.UI.Xaml;
 
 namespace Windows.ApplicationModel
 {
@@ -17,13 +17,17 @@ namespace Windows.ApplicationModel
 
     public sealed class PackageId
     {
-        internal PackageId()
-        {
-            global::System.Version v = Assembly.GetEntryAssembly()?.GetName().Version ?? new global::System.Version(1, 0, 0, 0);
-            Version = new PackageVersion { Major = (ushort)v.Major, Minor = (ushort)v.Minor, Build = (ushort)Math.Max(v.Build, 0), Revision = (ushort)Math.Max(v.Revision, 0) };
-        }
+        internal PackageId() { }
 
-        public PackageVersion Version { get; }
+        // The version of the app's own assembly (under the tests the entry assembly is the test host).
+        public PackageVersion Version
+        {
+            get
+            {
+                global::System.Version v = Application.Current?.GetType().Assembly.GetName().Version ?? new global::System.Version(1, 0, 0, 0);
+                return new PackageVersion { Major = (ushort)v.Major, Minor = (ushort)v.Minor, Build = (ushort)Math.Max(v.Build, 0), Revision = (ushort)Math.Max(v.Revision, 0) };
+            }
+        }
     }
 
     public struct PackageVersion

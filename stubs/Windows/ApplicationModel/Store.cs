@@ -15,13 +15,15 @@ namespace Windows.ApplicationModel.Store
     {
         public static LicenseInformation LicenseInformation { get; } = new LicenseInformation();
 
-        public static Task<PurchaseResults> RequestProductPurchaseAsync(string productId)
+        // The store's screen answers after the tap that asked for it.
+        public static async Task<PurchaseResults> RequestProductPurchaseAsync(string productId)
         {
+            await Task.Yield();
             var results = new PurchaseResults { Status = ProductPurchaseStatus.NotPurchased };
             if (StandIn.Store.IsPurchased(productId))
                 results = new PurchaseResults { Status = ProductPurchaseStatus.Succeeded, TransactionId = Guid.NewGuid() };
             StandIn.Screen.Show("purchase", productId + ": " + results.Status);
-            return Task.FromResult(results);
+            return results;
         }
 
         public static Task<ListingInformation> LoadListingInformationAsync()

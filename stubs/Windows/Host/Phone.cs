@@ -55,12 +55,13 @@ namespace StandIn
         {
             return Run(() =>
             {
-                foreach (var d in Tree())
+                var shown = Tree().ToList();
+                foreach (var d in shown)
                 {
                     object hit = null;
                     if ((d as FrameworkElement)?.Name == name) hit = d;
                     else if (d.Names != null) d.Names.TryGetValue(name, out hit);
-                    if (hit is T) return (T)hit;
+                    if (hit is T && (!(hit is DependencyObject) || shown.Contains(hit))) return (T)hit;
                 }
                 throw new InvalidOperationException("No " + typeof(T).Name + " named '" + name + "' is shown.");
             });
@@ -73,7 +74,17 @@ namespace StandIn
             var roots = new List<DependencyObject>();
             if (Window.Current.Content != null) roots.Add(Window.Current.Content);
             roots.AddRange(Window.Current.Dialogs);
-            return roots.SelectMany(Loader.Walk);
+            return roots.SelectMany(Shown);
+        }
+
+        // What the user sees: no collapsed element, nor the content of a closed popup.
+        private static IEnumerable<DependencyObject> Shown(DependencyObject d)
+        {
+            if ((d as UIElement)?.Visibility == Visibility.Collapsed) yield break;
+            yield return d;
+            if ((d as Popup)?.IsOpen == false) yield break;
+            foreach (var c in d.LogicalChildren().ToList())
+                if (c != null) foreach (var x in Shown(c)) yield return x;
         }
 
         // Button, AppBarButton, ToggleButton, AppBarToggleButton or MenuFlyoutItem: raises Click, runs its
@@ -138,7 +149,7 @@ namespace StandIn
             });
         }
 
-        // Focuses the box, sets its text (TextChanged) and raises KeyUp; a trailing "\n" is the Enter key.
+        // Focuses the box, sets its text and raises KeyUp; a trailing "\n" is the Enter key.
         public static void Type(TextBox box, string text)
         {
             Run(() =>

@@ -1,6 +1,6 @@
 // Stand-in for the phone's screen, part of the host (not a Windows Runtime type): everything the
-// app shows to the user (pages, dialogs, toasts, e-mails, launched URIs) is printed as one line
-// and kept, so a test can read it; the open dialog waits here for the user's answer.
+// app shows to the user (pages, hub sections panned to, dialogs, toasts, e-mails, launched URIs) is
+// printed as one line and kept, so a test can read it; the open dialog waits here for the user's answer.
 using System;
 using System.Collections.Generic;
 using System.Linq;

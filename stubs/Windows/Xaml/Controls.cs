@@ -32,9 +32,6 @@ namespace Windows.UI.Xaml.Controls
     {
         public Brush Background { get; set; }
         public Brush Foreground { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public Thickness Padding { get; set; }
         public double FontSize { get; set; } = 15;
         public FontFamily FontFamily { get; set; }
         public FontStretch FontStretch { get; set; }
@@ -137,10 +134,6 @@ namespace Windows.UI.Xaml.Controls
         private UIElement child;
         public UIElement Child { get { return child; } set { Orphan(child); child = value; Adopt(value); } }
         public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public Thickness Padding { get; set; }
-        public CornerRadius CornerRadius { get; set; }
 
         internal override IEnumerable<DependencyObject> LogicalChildren()
         {
@@ -195,14 +188,10 @@ namespace Windows.UI.Xaml.Controls
         public TextAlignment TextAlignment { get; set; } = TextAlignment.Left;
     }
 
-    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
-    public sealed class TextChangedEventArgs : RoutedEventArgs { }
-
     public class TextBox : Control
     {
-        public string Text { get { return G(""); } set { if (S(value ?? "", "")) TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }); } }
+        public string Text { get { return G(""); } set { S(value ?? "", ""); } }
         public string PlaceholderText { get; set; }
-        public event TextChangedEventHandler TextChanged;
         public void SelectAll() { }
     }
 
@@ -272,14 +261,12 @@ namespace Windows.UI.Xaml.Controls
             }
         }
 
-        public object Header { get; set; }
         public event global::System.EventHandler<TimePickerValueChangedEventArgs> TimeChanged;
     }
 
     public sealed class Image : FrameworkElement
     {
         public ImageSource Source { get; set; }
-        public Stretch Stretch { get; set; } = Stretch.Uniform;
     }
 
     public sealed class ProgressRing : Control
@@ -365,35 +352,22 @@ namespace Windows.UI.Xaml.Controls
         }
     }
 
-    public sealed class SectionsInViewChangedEventArgs
-    {
-        public IList<HubSection> AddedSections { get; internal set; }
-        public IList<HubSection> RemovedSections { get; internal set; }
-    }
+    public sealed class SectionsInViewChangedEventArgs { }
 
     public delegate void SectionsInViewChangedEventHandler(object sender, SectionsInViewChangedEventArgs e);
 
     [ContentProperty(Name = "Sections")]
     public class Hub : Control
     {
-        private HubSection inView;
-
-        public Hub() { Sections = new Kids<HubSection>(this) { Changed = () => { if (inView == null && Sections.Count > 0) inView = Sections[0]; } }; }
+        public Hub() { Sections = new Kids<HubSection>(this); }
         public IList<HubSection> Sections { get; }
-        public IList<HubSection> SectionsInView { get { return new List<HubSection> { inView }; } }
-        public object Header { get; set; }
         public event SectionsInViewChangedEventHandler SectionsInViewChanged;
 
+        // The hub pans to the section: the screen shows which one.
         public void ScrollToSection(HubSection section)
         {
-            if (section == inView) return;
-            var old = inView;
-            inView = section;
-            SectionsInViewChanged?.Invoke(this, new SectionsInViewChangedEventArgs
-            {
-                AddedSections = new List<HubSection> { section },
-                RemovedSections = old == null ? new List<HubSection>() : new List<HubSection> { old }
-            });
+            StandIn.Screen.Show("section", section.Name);
+            SectionsInViewChanged?.Invoke(this, new SectionsInViewChangedEventArgs());
         }
 
         internal override IEnumerable<DependencyObject> LogicalChildren() { return base.LogicalChildren().Concat(Sections); }
@@ -423,8 +397,6 @@ namespace Windows.UI.Xaml.Controls
             if (built != null) yield return built;
         }
     }
-
-    public abstract class IconElement : FrameworkElement { }
 }
 
 namespace Windows.UI.Xaml.Controls.Primitives
@@ -504,6 +476,20 @@ namespace Windows.UI.Xaml.Controls.Primitives
         {
             var menu = this as MenuFlyout;
             StandIn.Screen.Show("flyout", menu == null ? "" : "[" + string.Join("] [", menu.Items.OfType<MenuFlyoutItem>().Select(i => i.Text)) + "]");
+        }
+    }
+
+    [ContentProperty(Name = "Child")]
+    public sealed class Popup : FrameworkElement
+    {
+        private UIElement child;
+        public UIElement Child { get { return child; } set { Orphan(child); child = value; Adopt(value); } }
+        public bool IsOpen { get { return G(false); } set { S(value); } }
+
+        internal override IEnumerable<DependencyObject> LogicalChildren()
+        {
+            foreach (var c in base.LogicalChildren()) yield return c;
+            if (child != null) yield return child;
         }
     }
 

@@ -142,7 +142,7 @@ namespace Windows.UI.Xaml
 
 namespace Windows.UI.Xaml.Data
 {
-    public enum BindingMode { OneWay = 1, OneTime = 2, TwoWay = 3 }
+    public enum BindingMode { OneWay = 1, TwoWay = 3 }
 
     public interface IValueConverter
     {
@@ -157,8 +157,6 @@ namespace Windows.UI.Xaml.Data
         public PropertyPath Path { get; set; }
         public BindingMode Mode { get; set; } = BindingMode.OneWay;
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-        public string ElementName { get; set; }
         public object Source { get; set; }
     }
 
@@ -198,8 +196,7 @@ namespace Windows.UI.Xaml.Data
             leaf = null;
             if (dead) return;
             object src = binding.Source;
-            if (binding.ElementName != null) src = target.FindNamed(binding.ElementName);
-            else if (src == null) src = prop.Name == "DataContext" ? target.LogicalParent?.InheritedContext : target.InheritedContext;
+            if (src == null) src = prop.Name == "DataContext" ? target.LogicalParent?.InheritedContext : target.InheritedContext;
             if (src == null) return;
             string path = binding.Path?.Path ?? "";
             string[] parts = path.Length == 0 || path == "." ? new string[0] : path.Split('.');
@@ -213,8 +210,7 @@ namespace Windows.UI.Xaml.Data
                 if (i == parts.Length - 1) { leaf = o; leafProp = p; }
                 o = p.GetValue(o);
             }
-            if (binding.Mode == BindingMode.OneTime) { foreach (var u in unhook) u(); unhook.Clear(); }
-            if (binding.Converter != null) o = binding.Converter.Convert(o, prop.PropertyType, binding.ConverterParameter, "");
+            if (binding.Converter != null) o = binding.Converter.Convert(o, prop.PropertyType, null, "");
             var cvs = o as CollectionViewSource;
             if (cvs != null && !typeof(CollectionViewSource).IsAssignableFrom(prop.PropertyType)) o = cvs.View;
             busy = true;
@@ -244,7 +240,7 @@ namespace Windows.UI.Xaml.Data
         {
             if (busy || target.Quiet || leaf == null || !leafProp.CanWrite) return;
             object v = prop.GetValue(target);
-            if (binding.Converter != null) v = binding.Converter.ConvertBack(v, leafProp.PropertyType, binding.ConverterParameter, "");
+            if (binding.Converter != null) v = binding.Converter.ConvertBack(v, leafProp.PropertyType, null, "");
             busy = true;
             try { leafProp.SetValue(leaf, Loader.Coerce(v, leafProp.PropertyType)); }
             finally { busy = false; }

@@ -12,7 +12,8 @@ using Windows.UI.Xaml.Markup;
 
 namespace Windows.UI.Xaml.Controls
 {
-    public enum ListViewSelectionMode { None, Single, Multiple, Extended }
+    public enum ListViewSelectionMode { None, Single, Multiple }
+    public enum ListViewReorderMode { Disabled, Enabled }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
@@ -120,7 +121,7 @@ namespace Windows.UI.Xaml.Controls
         public ListViewSelectionMode SelectionMode { get; set; } = ListViewSelectionMode.Single;
         public IList<object> SelectedItems { get; }
         public bool IsItemClickEnabled { get; set; }
-        public object Header { get; set; }
+        public ListViewReorderMode ReorderMode { get; set; }
         public event ItemClickEventHandler ItemClick;
 
         internal void RaiseItemClick(object item) { ItemClick?.Invoke(this, new ItemClickEventArgs { OriginalSource = this, ClickedItem = item }); }

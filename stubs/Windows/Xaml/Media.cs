@@ -9,16 +9,15 @@ using Windows.UI.Xaml.Media;
 
 namespace Windows.UI.Text
 {
-    public enum FontStretch { Undefined, UltraCondensed, ExtraCondensed, Condensed, SemiCondensed, Normal, SemiExpanded, Expanded, ExtraExpanded, UltraExpanded }
+    public enum FontStretch { Normal }
 }
 
 namespace Windows.UI.Xaml.Media
 {
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
     public enum SweepDirection { Counterclockwise, Clockwise }
 
     // The element tree (headless, the logical tree stands for the visual one).
-    public static class VisualTreeHelper
+    internal static class VisualTreeHelper
     {
         public static DependencyObject GetParent(DependencyObject reference) { return reference.LogicalParent; }
         public static int GetChildrenCount(DependencyObject reference) { return Kids(reference).Count; }
@@ -157,7 +156,6 @@ namespace Windows.UI.Xaml.Shapes
     }
 
     public sealed class Ellipse : Shape { }
-    public sealed class Rectangle : Shape { }
 
     public sealed class Line : Shape
     {

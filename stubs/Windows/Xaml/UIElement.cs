@@ -15,7 +15,7 @@ namespace Windows.UI.Xaml
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextAlignment { Center, Left, Right, Justify }
-    public enum TextWrapping { NoWrap = 1, Wrap = 2, WrapWholeWords = 3 }
+    public enum TextWrapping { NoWrap = 1, Wrap = 2 }
     public enum ElementTheme { Default, Light, Dark }
     public enum FocusState { Unfocused, Pointer, Keyboard, Programmatic }
     public enum GridUnitType { Auto, Pixel, Star }
@@ -25,12 +25,6 @@ namespace Windows.UI.Xaml
         public double Left, Top, Right, Bottom;
         public Thickness(double uniformLength) : this(uniformLength, uniformLength, uniformLength, uniformLength) { }
         public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-    }
-
-    public struct CornerRadius
-    {
-        public double TopLeft, TopRight, BottomRight, BottomLeft;
-        public CornerRadius(double uniformRadius) { TopLeft = TopRight = BottomRight = BottomLeft = uniformRadius; }
     }
 
     public struct GridLength

@@ -8,7 +8,7 @@ using Windows.UI.Xaml.Markup;
 
 namespace WinRTXamlToolkit.Controls.DataVisualization.Charting
 {
-    public enum AxisOrientation { None, X, Y }
+    public enum AxisOrientation { Y }
 
     [ContentProperty(Name = "Series")]
     public class Chart : Control
