@@ -163,6 +163,7 @@ namespace Seven.Tests
                 Phone.Back();
                 Phone.Click(Phone.FindAll<Button>().First(b => b.Content is Windows.UI.Xaml.Controls.Image));
                 Assert.Equal("WorkoutSessionPage", Ui.PageName);
+                Ui.Until(() => App.Locator.WorkoutSessionViewModel.IsStarting);
                 Phone.Advance(TimeSpan.FromSeconds(40));
                 var session = App.Locator.WorkoutSessionViewModel;
                 Assert.True(Phone.Run(() => session.Started && session.CurrentStep != session.SessionSteps[0]));
@@ -186,6 +187,7 @@ namespace Seven.Tests
                 Phone.Back();
                 Phone.Back();
                 Phone.Click(Phone.FindAll<Button>().First(b => b.Content is Windows.UI.Xaml.Controls.Image));
+                Ui.Until(() => App.Locator.WorkoutSessionViewModel.IsStarting);
                 Phone.Advance(TimeSpan.FromSeconds(10));
                 Assert.StartsWith("Assets/Audio/", Phone.Run(() => App.Locator.WorkoutSessionViewModel.CurrentSoundSource));
             });
