@@ -61,7 +61,7 @@ namespace StandIn
                     object hit = null;
                     if ((d as FrameworkElement)?.Name == name) hit = d;
                     else if (d.Names != null) d.Names.TryGetValue(name, out hit);
-                    if (hit is T && (!(hit is DependencyObject) || shown.Contains(hit))) return (T)hit;
+                    if (hit is T && shown.Contains(hit as DependencyObject)) return (T)hit;
                 }
                 throw new InvalidOperationException("No " + typeof(T).Name + " named '" + name + "' is shown.");
             });
