@@ -248,6 +248,8 @@ namespace Seven.Tests
 
         private static void FinishSession(DateTime start)
         {
+            // The page shows the countdown once its delayed start work is done.
+            Ui.Until(() => Phone.FindAll<SimpleCountDownTimer>().Count > 0);
             Phone.Run(() =>
             {
                 var vm = App.Locator.WorkoutSessionViewModel;

@@ -111,6 +111,7 @@ namespace Seven.Tests
             {
                 Ui.Launch();
                 Phone.Click(Phone.Find<AppBarButton>("btnShowCalendar"));
+                Ui.Until(() => Phone.FindAll<WPControls.Calendar>().Count > 0);
                 Assert.Equal(new[] { DateTime.Today.Month, DateTime.Today.AddMonths(1).Month }, Phone.FindAll<WPControls.Calendar>().Select(c => c.SelectedMonth));
                 Phone.Back();
                 Phone.Run(() => User.Default.StartNewChallenge(DateTime.Today.AddMonths(-2)).AddEvent(Seven.Challenge.EventType.Workout, DateTime.Now, 2));
@@ -118,6 +119,7 @@ namespace Seven.Tests
                 Phone.Answer("OK");
                 Phone.Click(Phone.Find<AppBarButton>("btnShowCalendar"));
                 Assert.Equal("ChallengeCalendarPage", Ui.PageName);
+                Ui.Until(() => Phone.FindAll<WPControls.Calendar>().Count > 0);
                 var calendars = Phone.FindAll<WPControls.Calendar>();
                 Assert.Equal(3, calendars.Count);
                 Assert.Equal(DateTime.Today.Month, calendars.Last().SelectedMonth);
@@ -252,7 +254,7 @@ namespace Seven.Tests
                 Phone.Run(() => { User.Default.StartNewChallenge(DateTime.Today); User.Default.Save(); });
                 Phone.Click(Phone.FindAll<AppBarButton>().First(b => b.Label == "support"));
                 var list = Phone.Find<ListView>("lstSupportItems");
-                for (int i = 0; i < 100 && Phone.Run(() => list.Items.Count) == 0; i++) Thread.Sleep(50);
+                Ui.Until(() => list.Items.Count > 0);
                 var questions = Phone.Run(() => list.Items.Cast<SupportItem>().Select(q => q.Question).ToList());
                 Assert.Equal(5, questions.Count);
                 Assert.Equal("How do I start a workout?", questions[0]);

@@ -89,8 +89,9 @@ namespace Seven.Tests
                     Assert.Contains("\"CircuitsCount\":1", File.ReadAllText(Path.Combine(ApplicationData.Current.LocalFolder.Path, "UserProfile")));
                     Assert.Contains(TileUpdateManager.CreateTileUpdaterForApplication().GetScheduledTileNotifications(), t => t.Id.StartsWith("CHD"));
                 });
+                // The finish cue comes 1.5 s after the last step, the switch side voice 1 s after the whistle.
                 const string voice = "Assets/Audio/Voice Over/English/";
-                Assert.Subset(new HashSet<string>(sounds), new HashSet<string> { voice + "start.mp3", voice + "time1.mp3", voice + "voice2.mp3", voice + "switchSide.mp3", voice + "finish.mp3" });
+                Ui.Until(() => new HashSet<string> { voice + "start.mp3", voice + "time1.mp3", voice + "voice2.mp3", voice + "switchSide.mp3", voice + "finish.mp3" }.IsSubsetOf(sounds));
                 var vibrations = Ui.Shown("vibrate");
                 Assert.Equal(sounds.Count(s => s.EndsWith("whistleLong.wav")), vibrations.Count(v => v == "1000"));
                 Assert.Equal(sounds.Count(s => s.EndsWith("whistleShort.wav")), vibrations.Count(v => v == "300"));
@@ -175,7 +176,7 @@ namespace Seven.Tests
                 SkipTo(vm, side);
                 // The exercise timer ticks every 964 ms from the resuming tap: 6 ticks bring it to half time.
                 Phone.Advance(TimeSpan.FromMilliseconds(6 * 964 + 1));
-                Thread.Sleep(1100);
+                Ui.Until(() => sounds.Last() == "Assets/Audio/Voice Over/English/switchSide.mp3");
                 Assert.Equal(5, Phone.Run(() => vm.CurrentStep.RemainingSeconds));
                 Assert.Equal(new[] { "Assets/Audio/General/whistleShort.wav", "Assets/Audio/Voice Over/English/switchSide.mp3" }, Phone.Run(() => sounds.Skip(sounds.Count - 2)));
                 Phone.Advance(TimeSpan.FromMilliseconds(970));
