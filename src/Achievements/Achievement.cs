@@ -109,13 +109,13 @@ namespace Seven.Achievements
             var binding = toastXmlContent.CreateElement("binding");
             binding.SetAttribute("template", "ToastImageAndText02");
             var image = toastXmlContent.CreateElement("image");
-            image.SetAttribute("id", achievementInfo.Id.ToString());
+            image.SetAttribute("id", "1");
             // IconUrl is appended straight after the scheme, so it must begin with a slash to form
             // a package URI.
             var filePath = "ms-appx://" + achievementInfo.IconUrl;
             image.SetAttribute("src", filePath);
             var text = toastXmlContent.CreateElement("text");
-            text.SetAttribute("id", achievementInfo.Id.ToString());
+            text.SetAttribute("id", "1");
             text.InnerText = achievementInfo.Name;
             toast.AppendChild(visual);
             visual.AppendChild(binding);

@@ -15,6 +15,8 @@ namespace Seven.Achievements
 
         public int TargetCircuits { get; private set;}
 
+        public DateTime Day { get; private set; }
+
         public CircuitsPerDayAchievement(int id, int targetCircuits)
             : base(id)
         {
@@ -22,11 +24,16 @@ namespace Seven.Achievements
         }
 
         /// <summary>
-        /// Circuits adds up over every call on the same instance, so the target can be reached
-        /// across several workouts. The date is not used, so nothing resets the total per day.
+        /// Circuits adds up over the calls on the same instance for one day, so the target can be
+        /// reached across several workouts of that day; a workout on another day starts a new total.
         /// </summary>
         public bool IsRewardedOnWorkout(DateTime workoutStartDate, int circuitsDone)
         {
+            if (!HelperExtensions.EqualsRegardlessTime(Day, workoutStartDate))
+            {
+                Day = workoutStartDate;
+                Circuits = 0;
+            }
             Circuits += circuitsDone;
             IsRewarded = (Circuits >= TargetCircuits);
             return IsRewarded;

@@ -81,7 +81,7 @@ namespace Seven.Achievements
                             // A day with no workout restarts the window from that day, so the
                             // window needs TargetMonths of activity after the latest gap.
                             end = date.AddMonths(TargetMonths);
-                            if (end >= challenge.LastKnownActivityDate)
+                            if (end > challenge.LastKnownActivityDate)
                                 challengeContinued = false;
                         }
 

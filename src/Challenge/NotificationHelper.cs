@@ -241,9 +241,8 @@ namespace Seven.Challenge
 
 	        scheduledTileNotification = new ScheduledTileNotification(tileXml, startDate);
 	        scheduledTileNotification.Id = LostAHeartWideTileIdPrefix + daysCounter;
-	        // The wide tile expires 24 hours after it starts, while the square tile expires at the
-	        // end of that day.
-	        scheduledTileNotification.ExpirationTime = startDate.AddDays(1);
+	        // The wide tile expires at the end of that day, as the square tile does.
+	        scheduledTileNotification.ExpirationTime = endDate;
 
 	        tileUpdater.AddToSchedule(scheduledTileNotification);
 	    }

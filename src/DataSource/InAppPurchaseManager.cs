@@ -110,40 +110,45 @@ namespace Seven.DataSource
                 statusBar.ShowAsync();
 
                 string zipFileName = GetAWSS3ObjectName(workoutId);
-                using (AmazonS3Client client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", RegionEndpoint.USEast1))
+                try
                 {
-                    GetObjectRequest request = new GetObjectRequest()
+                    using (AmazonS3Client client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", RegionEndpoint.USEast1))
                     {
-                        BucketName = "seven_windows",
-                        Key = zipFileName
-                    };
+                        GetObjectRequest request = new GetObjectRequest()
+                        {
+                            BucketName = "seven_windows",
+                            Key = zipFileName
+                        };
 
-                    // Get local Illustrations folder
-                    StorageFolder localFolder = ApplicationData.Current.LocalFolder;
-                    if (await localFolder.ContainsFolderAsync("Illustrations") == false)
-                    {
-                        await localFolder.CreateFolderAsync("Illustrations");
-                    }
+                        // Get local Illustrations folder
+                        StorageFolder localFolder = ApplicationData.Current.LocalFolder;
+                        if (await localFolder.ContainsFolderAsync("Illustrations") == false)
+                        {
+                            await localFolder.CreateFolderAsync("Illustrations");
+                        }
 
-                    localFolder = await localFolder.GetFolderAsync("Illustrations");
-                    using (var response = await client.GetObjectAsync(request))
-                    {
-                        string name = zipFileName;
-                        StorageFile destinationFile = await localFolder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
+                        localFolder = await localFolder.GetFolderAsync("Illustrations");
+                        using (var response = await client.GetObjectAsync(request))
+                        {
+                            string name = zipFileName;
+                            StorageFile destinationFile = await localFolder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
 
-                        await response.WriteResponseStreamToFileAsync(destinationFile, false, new System.Threading.CancellationToken());
+                            await response.WriteResponseStreamToFileAsync(destinationFile, false, new System.Threading.CancellationToken());
 
-                        await ExtractToFolderAsync(destinationFile, localFolder);
+                            await ExtractToFolderAsync(destinationFile, localFolder);
 
-                        Settings.Instance.ExtractedFilesList += zipFileName;
+                            Settings.Instance.ExtractedFilesList += zipFileName;
+                        }
                     }
                 }
+                finally
+                {
+                    IsDownloading = false;
 
-                IsDownloading = false;
-
-                statusBar.ProgressIndicator.HideAsync();
-                statusBar.ProgressIndicator.Text = string.Empty;
-                statusBar.HideAsync();
+                    statusBar.ProgressIndicator.HideAsync();
+                    statusBar.ProgressIndicator.Text = string.Empty;
+                    statusBar.HideAsync();
+                }
             }
         }
 
@@ -208,51 +213,57 @@ namespace Seven.DataSource
 
                 string zipFileName = GetAWSS3ObjectName(instructorId);
 
-                using (AmazonS3Client client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", RegionEndpoint.USEast1))
+                try
                 {
-                    GetObjectRequest request = new GetObjectRequest()
+                    using (AmazonS3Client client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", RegionEndpoint.USEast1))
                     {
-                        BucketName = "seven_windows",
-                        Key = zipFileName
-                    };
+                        GetObjectRequest request = new GetObjectRequest()
+                        {
+                            BucketName = "seven_windows",
+                            Key = zipFileName
+                        };
 
-                    string expectedFolderName = zipFileName.Replace(".zip", string.Empty).Replace(" ", string.Empty).ToLower();
+                        string expectedFolderName = zipFileName.Replace(".zip", string.Empty).Replace(" ", string.Empty).ToLower();
 
-                    // Get local Instructors folder
-                    StorageFolder localFolder = ApplicationData.Current.LocalFolder;
-                    if (await localFolder.ContainsFolderAsync("Instructors") == false)
-                    {
-                        await localFolder.CreateFolderAsync("Instructors");
-                    }
-                    localFolder = await localFolder.GetFolderAsync("Instructors");
+                        // Get local Instructors folder
+                        StorageFolder localFolder = ApplicationData.Current.LocalFolder;
+                        if (await localFolder.ContainsFolderAsync("Instructors") == false)
+                        {
+                            await localFolder.CreateFolderAsync("Instructors");
+                        }
+                        localFolder = await localFolder.GetFolderAsync("Instructors");
 
-                    if (await localFolder.ContainsFolderAsync(expectedFolderName) == false)
-                    {
-                        localFolder = await localFolder.CreateFolderAsync(expectedFolderName);
-                    }
-                    else
-                    {
-                        localFolder = await localFolder.GetFolderAsync(expectedFolderName);
-                    }
+                        if (await localFolder.ContainsFolderAsync(expectedFolderName) == false)
+                        {
+                            localFolder = await localFolder.CreateFolderAsync(expectedFolderName);
+                        }
+                        else
+                        {
+                            localFolder = await localFolder.GetFolderAsync(expectedFolderName);
+                        }
 
-                    using (var response = await client.GetObjectAsync(request))
-                    {
-                        string name = zipFileName;
+                        using (var response = await client.GetObjectAsync(request))
+                        {
+                            string name = zipFileName;
 
-                        StorageFile destinationFile = await localFolder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
+                            StorageFile destinationFile = await localFolder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
 
-                        await response.WriteResponseStreamToFileAsync(destinationFile, false, new System.Threading.CancellationToken());
+                            await response.WriteResponseStreamToFileAsync(destinationFile, false, new System.Threading.CancellationToken());
 
-                        await ExtractToFolderAsync(destinationFile, localFolder);
+                            await ExtractToFolderAsync(destinationFile, localFolder);
 
-                        Settings.Instance.ExtractedFilesList += zipFileName;
+                            Settings.Instance.ExtractedFilesList += zipFileName;
+                        }
                     }
                 }
-                IsDownloading = false;
+                finally
+                {
+                    IsDownloading = false;
 
-                statusBar.ProgressIndicator.HideAsync();
-                statusBar.ProgressIndicator.Text = string.Empty;
-                statusBar.HideAsync();
+                    statusBar.ProgressIndicator.HideAsync();
+                    statusBar.ProgressIndicator.Text = string.Empty;
+                    statusBar.HideAsync();
+                }
             }
         }
 

@@ -44,9 +44,8 @@ namespace Seven.DataSource
         if (local != null)
           localTime = (await local.GetBasicPropertiesAsync()).DateModified;
 
-        // Roaming wins only when local is missing, or when roaming is both newer and strictly
-        // larger. A newer roaming file of equal or smaller size is ignored.
-        if (local == null || (localTime < roamingTime && (await local.GetSize()) < (await roaming.GetSize())))
+        // Roaming wins when local is missing, or when roaming is newer, whatever its size.
+        if (local == null || localTime < roamingTime)
         {
           await roaming.CopyAsync(ApplicationData.Current.LocalFolder, fileName, NameCollisionOption.ReplaceExisting);
           // The text is then read from the roaming file itself, not from the copy just made in the

@@ -36,10 +36,10 @@ namespace Seven.DataSource
                 // Then get plist from server
                 if ( HelperExtensions.IsInternetAvailable() )
                 {
-                    HttpClient httpClient = new HttpClient();
+                    using HttpClient httpClient = new HttpClient();
 
-                    // A network or HTTP failure keeps the bundled copy.
-                    var serverFile = await httpClient.GetStringAsync("https://faq-host.example/FAQ/Seven_Windows_FAQ.plist").ContinueWith(t => t.IsFaulted ? saved : t.Result);
+                    // A network or HTTP failure, or a time-out, keeps the bundled copy.
+                    var serverFile = await httpClient.GetStringAsync("https://faq-host.example/FAQ/Seven_Windows_FAQ.plist").ContinueWith(t => t.Status == TaskStatus.RanToCompletion ? t.Result : saved);
 
                     // If server plist differs from saved then use that and save the local file as well
                     if ( serverFile != saved )
@@ -53,8 +53,8 @@ namespace Seven.DataSource
                 
                 XDocument query = XDocument.Parse( saved );
                 // Each dict must hold a key element (the question) and a string element (the
-                // answer). If either is missing, an exception empties the whole result.
-                supportItems = query.Descendants( "dict" ).Select( CreateSupportItem ).ToList();
+                // answer); a dict missing either is skipped.
+                supportItems = query.Descendants( "dict" ).Where( d => d.Element( "key" ) != null && d.Element( "string" ) != null ).Select( CreateSupportItem ).ToList();
             }
             catch ( Exception )
             {

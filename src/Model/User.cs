@@ -94,9 +94,15 @@ namespace Seven.Model
                 }
 
                 saving = true;
-                var serializedUser = JsonSerialization.SerializeAsJson(this);
-                await Seven.DataSource.RoamingStorageLayer.SaveFile(FileName, serializedUser);
-                saving = false;
+                try
+                {
+                    var serializedUser = JsonSerialization.SerializeAsJson(this);
+                    await Seven.DataSource.RoamingStorageLayer.SaveFile(FileName, serializedUser);
+                }
+                finally
+                {
+                    saving = false;
+                }
             }
        }
 
@@ -372,6 +378,7 @@ namespace Seven.Model
             for (var i = 0; i < workoutsToDownload; i++)
             {
                 var randomUnlockedWorkout = lockedWorkoutIds.ElementAt(randomizer.Next(lockedWorkoutIds.Count));
+                lockedWorkoutIds.Remove(randomUnlockedWorkout);
 
                 // The download comes before the id is added, so a download that throws leaves that
                 // workout locked and skips the final Save.

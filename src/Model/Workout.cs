@@ -36,8 +36,6 @@ namespace Seven.Model
             {
                 this.Exercises = new ObservableCollection<Exercise>(exercises);   
             }
-            
-            this.Exercises.CollectionChanged += this.Exercises_CollectionChanged;
         }
 
         /// <summary>
@@ -170,7 +168,11 @@ namespace Seven.Model
 
             set
             {
+                if (this.exercises != null)
+                    this.exercises.CollectionChanged -= this.Exercises_CollectionChanged;
                 this.Set(nameof(this.Exercises), ref this.exercises, value);
+                if (this.exercises != null)
+                    this.exercises.CollectionChanged += this.Exercises_CollectionChanged;
                 this.RaisePropertyChanged(() => this.ExercisesCount);
             }
         }
@@ -290,7 +292,7 @@ namespace Seven.Model
             if (ReferenceEquals(null, other)) return false;
             if (ReferenceEquals(this, other)) return true;
             // Two instances with no storageId are never equal, even when both have the same Id.
-            return storageId == other.StorageId && storageId != null;
+            return storageId == other.storageId && storageId != null;
         }
 
         public override string ToString()
@@ -310,7 +312,7 @@ namespace Seven.Model
 
         public override int GetHashCode()
         {
-            return (int)this.Id;
+            return this.StorageId;
         }
 
         /// <summary>

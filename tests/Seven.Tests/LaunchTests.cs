@@ -80,18 +80,23 @@ namespace Seven.Tests
             string root = Sandbox.Run(() =>
             {
                 Ui.Launch();
+                // A save that fails to write does not stop the next one from writing.
+                string roamingCopy = Path.Combine(Windows.Storage.ApplicationData.Current.RoamingFolder.Path, "UserProfile");
+                Directory.CreateDirectory(roamingCopy);
+                Assert.ThrowsAny<Exception>(() => Phone.Run(() => User.Default.Save()).Wait());
+                Directory.Delete(roamingCopy);
                 Phone.Run(() => { User.Default.AddExtraHearts(20); return User.Default.Save(); }).Wait();
             });
             string local = Path.Combine(root, "LocalState", "UserProfile"), roaming = Path.Combine(root, "RoamingState", "UserProfile");
             Assert.Equal(File.ReadAllText(local), File.ReadAllText(roaming));
             Assert.Contains("\"ExtraHearts\":23", File.ReadAllText(local));
 
-            // Roaming newer but smaller: the local copy stays.
+            // Roaming newer but smaller: it wins.
             Rewrite(roaming, 4, DateTime.UtcNow.AddHours(1));
-            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(4, User.Default.ExtraHearts); }, root);
             // Roaming larger but older: the local copy stays.
             Rewrite(roaming, 400, DateTime.UtcNow.AddHours(-1));
-            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(23, User.Default.ExtraHearts); }, root);
+            Sandbox.Run(() => { Ui.Launch(); Assert.Equal(4, User.Default.ExtraHearts); }, root);
             // Roaming newer and larger: it wins and replaces the local copy.
             Rewrite(roaming, 500, DateTime.UtcNow.AddHours(1));
             Sandbox.Run(() => { Ui.Launch(); Assert.Equal(500, User.Default.ExtraHearts); }, root);

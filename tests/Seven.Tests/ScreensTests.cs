@@ -223,6 +223,9 @@ namespace Seven.Tests
                 Assert.Equal(new[] { "CHD12@1: 4", "CHD1@1: 4", "CHD22@2: 5", "CHD2@2: 5", "LSH2Tile2@2: 5DayYou lost another heart. Work out today, only one is left!",
                     "LSH2Tile2@2: You lost another heart. Work out today, only one is left!", "LSH2Tile3@3: 6DayYou lost your last heart. Revive your challenge and get moving!",
                     "LSH2Tile3@3: You lost your last heart. Revive your challenge and get moving!" }, tiles.OrderBy(t => t, StringComparer.Ordinal));
+                // Both lost-a-heart tiles of a day expire at the end of that day.
+                Assert.All(Phone.Run(() => new TileUpdater().GetScheduledTileNotifications().Where(t => t.Id.StartsWith("LSH")).ToList()),
+                    t => Assert.Equal(t.DeliveryTime.Date + new TimeSpan(23, 59, 59), t.ExpirationTime.Value.DateTime));
                 Phone.Click(Phone.Find<Button>("btnRemindersSettings"));
                 Phone.Toggle(Phone.Find<ToggleSwitch>("btnEveydayReminder"), false);
                 Phone.Back();

@@ -13,12 +13,4 @@ namespace WinRTXamlToolkit.IO.Extensions
             return Task.FromResult(Directory.Exists(Path.Combine(folder.Path, name)));
         }
     }
-
-    public static class StorageFileExtensions
-    {
-        public static Task<ulong> GetSize(this StorageFile file)
-        {
-            return Task.FromResult((ulong)new FileInfo(file.Path).Length);
-        }
-    }
 }
