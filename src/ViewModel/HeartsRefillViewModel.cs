@@ -75,9 +75,8 @@ namespace Seven.ViewModel
 		{
 			get
 			{
-				// The singular key is chosen by the current heart count, not by the number of
-				// hearts needed.
-				var messageKey = ChallengeHeartsCount == 1 ? "YouNeedXHeartToRefillRevive" : "YouNeedXHeartsToRefillRevive";
+				// The singular key is chosen by the number of hearts needed.
+				var messageKey = NeededHearts == 1 ? "YouNeedXHeartToRefillRevive" : "YouNeedXHeartsToRefillRevive";
 				var result = resourceLoader.GetString(messageKey).Replace("%d", NeededHearts.ToString()).Replace("%@", Action);
 
 				// At three hearts the message switches to the "perfect" text, with literal "\n"

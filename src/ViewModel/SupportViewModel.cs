@@ -48,10 +48,11 @@ namespace Seven.ViewModel
             set
             {
                 // The title depends on the selection, so it is raised here; then the details page
-                // opens unless IsDetailsView is already set.
+                // opens for a selected item unless IsDetailsView is already set.
                 this.Set(ref this.selectedItem, value);
                 RaisePropertyChanged<string>(() => this.FormattedTitle);
-                this.NavigateToDetailsAction();
+                if (value != null)
+                    this.NavigateToDetailsAction();
             }
         }
 
@@ -201,8 +202,8 @@ namespace Seven.ViewModel
         public override void Cleanup()
         {
             base.Cleanup();
-            // Clearing the selection goes through the setter, so it raises the title change and
-            // can still navigate, because IsDetailsView is only reset afterwards.
+            // Clearing the selection goes through the setter, so it raises the title change; a
+            // null selection does not navigate.
             SelectedItem = null;
             IsDetailsView = false;
         }

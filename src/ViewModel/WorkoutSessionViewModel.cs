@@ -660,6 +660,8 @@ namespace Seven.ViewModel
 
                 if (waitTillEnd)
                 {
+                    // Window.Current is null off the UI thread, so the dispatcher is taken here.
+                    var dispatcher = Window.Current.Dispatcher;
                     Task.Run(async () =>
                     {
                         // This polls once a second until the view reports that the sound has
@@ -669,7 +671,7 @@ namespace Seven.ViewModel
                             await Task.Delay(1000);
                         }
                         if(continuation != null)
-                            Window.Current.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, new DispatchedHandler(continuation));
+                            dispatcher.RunAsync(CoreDispatcherPriority.Normal, new DispatchedHandler(continuation));
                     });
                 }
 

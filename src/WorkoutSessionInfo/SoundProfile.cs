@@ -75,9 +75,7 @@ namespace Seven.WorkoutSessionInfo
         [SuppressMessage("ReSharper", "ThrowsKeywordInDoc")]
         private void Build(Exercise exercise, int duration, bool isWorkoutStart)
         {
-            // Build can throw when a chosen second falls outside the occupied array, for example
-            // occupied[10] on steps shorter than 11 seconds, or when two cues land on the same
-            // second in Sounds.
+            // Build can throw when two cues land on the same second in Sounds.
             try
             {
                 // One slot per second, indexed by remaining seconds; 0 means free and 1 means a
@@ -144,9 +142,9 @@ namespace Seven.WorkoutSessionInfo
                         Sounds.Add(i, SoundType.Countdown);
                     }
 
-                    // The extra cue at 10 seconds is added only half the time, and only when 10
-                    // and 9 are both free.
-                    if (occupied[10] == 0 && occupied[9] == 0 && randomizer.NextDouble() <= 0.5)
+                    // The extra cue at 10 seconds is added only half the time, and only when the
+                    // step is longer than 10 seconds and 10 and 9 are both free.
+                    if (duration > 10 && occupied[10] == 0 && occupied[9] == 0 && randomizer.NextDouble() <= 0.5)
                     {
                         Sounds.Add(10, SoundType.Countdown);
                     }

@@ -107,7 +107,7 @@ namespace Seven.Tests
                 Ui.Launch();
                 Phone.Tap(Phone.Find<HeartsHealthPanel>("HeartsPanel"));
                 Assert.Equal("HeartsRefillPage", Ui.PageName);
-                Assert.Contains("You need 1 extra hearts to refill your challenge.", Ui.Texts());
+                Assert.Contains("You need 1 extra heart to refill your challenge.", Ui.Texts());
                 Phone.Click(Phone.Find<Button>("btnBuyThreeHearts"));
                 Assert.Contains("S_3heart", Ui.Shown("purchase").Last());
                 Assert.Equal("x 3", Phone.Find<TextBlock>("lblExtraHearts").Text);
@@ -126,7 +126,7 @@ namespace Seven.Tests
                 Assert.Equal("0 hearts, day 6, failed", State());
                 Phone.Click(StartButton());
                 Phone.Answer("Hearts");
-                Assert.Contains("You need 1 extra hearts to revive your challenge.", Ui.Texts());
+                Assert.Contains("You need 1 extra heart to revive your challenge.", Ui.Texts());
                 Phone.Click(Phone.Find<Button>("btnReviveRefill"));
                 Phone.Answer("Ok");
                 Assert.Equal("1 hearts, day 6", State());

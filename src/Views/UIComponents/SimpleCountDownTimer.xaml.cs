@@ -47,10 +47,11 @@ namespace Seven.Views.UIComponents
         {
             RemainingTime -= 1;
             // Reaching zero clears IsRunning, which stops the timer, hides the control and resets
-            // RemainingTime to SecondsInterval.
+            // RemainingTime to SecondsInterval; no label or beep follows.
             if (RemainingTime == 0)
             {
                 IsRunning = false;
+                return;
             }
             // The resource string holds a %d placeholder replaced by the seconds left.
             lblStartingIn.Text = resourceLoader.GetString("Starting in").Replace("%d", RemainingTime.ToString());
