@@ -63,12 +63,12 @@ namespace Seven
             {
                 // Assigning null stores null, and the next read then treats the key as unset and
                 // restores the default instructor.
-                object obj = null;
+                object instructorId = null;
                 if (value != null)
                 {
-                    obj = value.Id;
+                    instructorId = value.Id;
                 }
-                ApplicationData.Current.RoamingSettings.Values["InstructorId"] = obj;
+                ApplicationData.Current.RoamingSettings.Values["InstructorId"] = instructorId;
             }
         }
 
@@ -84,11 +84,11 @@ namespace Seven
             {
                 // Kept in roaming settings, so the last error message follows the user to other
                 // devices that share the roaming store.
-                object obj = ApplicationData.Current.RoamingSettings.Values[nameof(LastErrorMessage)];
+                object value = ApplicationData.Current.RoamingSettings.Values[nameof(LastErrorMessage)];
 
-                if (obj != null)
+                if (value != null)
                 {
-                    return obj.ToString();
+                    return value.ToString();
                 }
                 return string.Empty;
             }
@@ -177,12 +177,12 @@ namespace Seven
             }
             set
             {
-                object obj = null;
+                object workoutId = null;
                 if (value != null)
                 {
-                    obj = value.StorageId;
+                    workoutId = value.StorageId;
                 }
-                ApplicationData.Current.RoamingSettings.Values["SelectedWorkoutId"] = obj;
+                ApplicationData.Current.RoamingSettings.Values["SelectedWorkoutId"] = workoutId;
             }
         }
 

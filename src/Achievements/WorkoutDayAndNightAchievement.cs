@@ -22,7 +22,7 @@ namespace Seven.Achievements
         public override bool IsRewardedOn(List<int> achievements)
         {
             //DayAndNight
-            int morningAchieved = 0;
+            int timeOfDayAchieved = 0;
 
             foreach (var achievement in achievements)
             {
@@ -32,13 +32,13 @@ namespace Seven.Achievements
                     case 17: //MorningWorkout730
                     case 18: //EveningWorkout
                     case 19: //EveningWorkout20
-                        morningAchieved++;
+                        timeOfDayAchieved++;
                         break;
                 }
             }
 
             // A duplicate id counts again, and a count other than exactly 4 fails.
-            IsRewarded = (morningAchieved == 4);
+            IsRewarded = (timeOfDayAchieved == 4);
 
             return IsRewarded;
         }

@@ -60,23 +60,23 @@ namespace Seven.Challenge
             TileUpdater tileUpdater = Windows.UI.Notifications.TileUpdateManager.CreateTileUpdaterForApplication();
             {
 		        var scheduledTiles = tileUpdater.GetScheduledTileNotifications();
-		        foreach (ScheduledTileNotification scheduledScheduledTile in scheduledTiles)
+		        foreach (ScheduledTileNotification scheduledTile in scheduledTiles)
 		        {
                     // Every challenge-day tile is removed because ConfigureDaysTiles schedules the
                     // whole set again.
-                    if (scheduledScheduledTile.Id.Contains(ChallengeDayTileIdPrefix))
+                    if (scheduledTile.Id.Contains(ChallengeDayTileIdPrefix))
 			        {
-					        tileUpdater.RemoveFromSchedule(scheduledScheduledTile);
+					        tileUpdater.RemoveFromSchedule(scheduledTile);
 			        }
 
                     // A lost-a-heart tile due today is kept and only tiles for other days are
                     // removed, so today's lost-life message survives a rebuild.
-                    if (scheduledScheduledTile.Id.Contains(LostAHeartSmallTileIdPrefix) || scheduledScheduledTile.Id.Contains(LostAHeartWideTileIdPrefix))
+                    if (scheduledTile.Id.Contains(LostAHeartSmallTileIdPrefix) || scheduledTile.Id.Contains(LostAHeartWideTileIdPrefix))
 			        {
 				        var now = DateTime.Now.WithoutTime();
-				        if (now != scheduledScheduledTile.DeliveryTime.Date.WithoutTime())
+				        if (now != scheduledTile.DeliveryTime.Date.WithoutTime())
 				        {
-					        tileUpdater.RemoveFromSchedule(scheduledScheduledTile);
+					        tileUpdater.RemoveFromSchedule(scheduledTile);
 				        }
 			        }
 		        }
@@ -122,10 +122,10 @@ namespace Seven.Challenge
 
             // This is true only on the first progress day. The loop then also schedules day offset
             // 0, which is today.
-            bool eraseOldRemindersStartingFromToday = Model.User.Default.CurrentChallenge.ProgressDays == 1;
+            bool scheduleTodayTile = Model.User.Default.CurrentChallenge.ProgressDays == 1;
 
             //scheduled days on 0-th day are just for demo purposes that challenges have days-starttime based days
-            for (int i = eraseOldRemindersStartingFromToday? 0 : 1; i <= Model.User.Default.CurrentChallenge.Hearts; ++i)
+            for (int i = scheduleTodayTile? 0 : 1; i <= Model.User.Default.CurrentChallenge.Hearts; ++i)
             {
                 var templateType = TileTemplateType.TileSquareBlock;
                 XmlDocument tileXml = TileUpdateManager.GetTemplateContent(templateType);
@@ -137,11 +137,11 @@ namespace Seven.Challenge
                 DateTimeOffset expirationDate = scheduledDate.AddDays(1);
 
                 int dayNumber = Model.User.Default.CurrentChallenge.ProgressDays + i;
-                XmlNodeList tileWideTextElements = tileXml.GetElementsByTagName("text");
-                XmlNodeList texElements = tileWideXml.GetElementsByTagName("text");
+                XmlNodeList squareTextElements = tileXml.GetElementsByTagName("text");
+                XmlNodeList wideTextElements = tileWideXml.GetElementsByTagName("text");
 
-                tileWideTextElements[0].InnerText = dayNumber.ToString();
-                texElements[0].InnerText = dayNumber.ToString();
+                squareTextElements[0].InnerText = dayNumber.ToString();
+                wideTextElements[0].InnerText = dayNumber.ToString();
 
                 /////here i disable branding Win8.1-like
                 XmlAttribute attribute = tileXml.CreateAttribute("branding");
@@ -152,10 +152,10 @@ namespace Seven.Challenge
                 /////here i disable branding Win8.1-like
 
                 //not sure why, but otherwise it's not updating tile (at least on the 6th day of the challenge)
-                if (eraseOldRemindersStartingFromToday)
+                if (scheduleTodayTile)
                 {
                     scheduledDate = DateTime.Now.AddSeconds(30);
-                    eraseOldRemindersStartingFromToday = false;
+                    scheduleTodayTile = false;
                 }
 
                 ScheduledTileNotification scheduledTileNotificationSq = new ScheduledTileNotification(tileXml, scheduledDate);

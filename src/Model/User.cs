@@ -181,11 +181,11 @@ namespace Seven.Model
             
             // The collector achievement is judged against the current Achievements list and is
             // added only if that list does not already hold its id.
-            var signUpAchievement = new WorkoutCollectorAchievement();
-            var isSignUpAchievementRewarded = signUpAchievement.IsRewardedOn(this.Achievements); 
-            if (isSignUpAchievementRewarded && this.Achievements.All(aId => aId != signUpAchievement.Id))
+            var collectorAchievement = new WorkoutCollectorAchievement();
+            var isCollectorAchievementRewarded = collectorAchievement.IsRewardedOn(this.Achievements); 
+            if (isCollectorAchievementRewarded && this.Achievements.All(aId => aId != collectorAchievement.Id))
             {
-                Seven.Achievements.Achievement.AddAchievement(signUpAchievement.Id);
+                Seven.Achievements.Achievement.AddAchievement(collectorAchievement.Id);
                 achievementsUpdated = true;
             }
 
@@ -408,12 +408,12 @@ namespace Seven.Model
                 .Select(c => c.Events.AsEnumerable())
                 .Aggregate((e1, e2) => e1.Union(e2));
 
-            var circuits = allEvents
+            var dayEvents = allEvents
                                .Where(e => e.IsChallenge && HelperExtensions.EqualsRegardlessTime(e.Date, date))
                                .ToList();
 
-            if (circuits.Any())
-                return circuits.Select(e=>e.CircuitsCount).Aggregate((c1,c2)=>c1+c2);
+            if (dayEvents.Any())
+                return dayEvents.Select(e=>e.CircuitsCount).Aggregate((c1,c2)=>c1+c2);
 
             return 0;
         }

@@ -21,12 +21,12 @@ namespace Seven.Model
             id = WorkoutId.Custom;
         }
 
-        public Workout(WorkoutId id, string name, string description, string iconPath, IEnumerable<Exercise> exercises)
+        public Workout(WorkoutId id, string name, string description, string iconName, IEnumerable<Exercise> exercises)
         {
             Id = id;
             Name = name;
             Description = description;
-            IconName = iconPath;
+            IconName = iconName;
 
             if (exercises == null)
             {

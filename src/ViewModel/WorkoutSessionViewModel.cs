@@ -45,7 +45,7 @@ namespace Seven.ViewModel
         private ObservableCollection<WorkoutSessionStep> sessionSteps;
         private static Random randomizer = new Random();
         
-        public int CompletedStepsCount { get; set; }
+        public int CompletedCircuitsCount { get; set; }
 
         private ICommand showExerciseDetailsCommand;
         private ICommand repeatWorkoutCommand;
@@ -430,7 +430,7 @@ namespace Seven.ViewModel
             // SaveCurrentProgress uses this count when the workout is left unfinished.
             if (CurrentStep.IsInterCircuitRestStep)
             {
-                this.CompletedStepsCount = CurrentCircuitIndex;
+                this.CompletedCircuitsCount = CurrentCircuitIndex;
                 Api.LogEvent("Circuit Finished");
             }
 
@@ -453,8 +453,8 @@ namespace Seven.ViewModel
 
             if (IsCompleted)
                 User.Default.CurrentChallenge.AddEvent(EventType.Workout, WorkoutStartDate, CurrentSession.Config.Circuits);
-            else if (CompletedStepsCount > 0)
-                User.Default.CurrentChallenge.AddEvent(EventType.Workout, WorkoutStartDate, CompletedStepsCount < CurrentSession.Config.Circuits ? CompletedStepsCount : CurrentSession.Config.Circuits);
+            else if (CompletedCircuitsCount > 0)
+                User.Default.CurrentChallenge.AddEvent(EventType.Workout, WorkoutStartDate, CompletedCircuitsCount < CurrentSession.Config.Circuits ? CompletedCircuitsCount : CurrentSession.Config.Circuits);
 
             if (User.Default.CurrentChallenge != null)
             {
@@ -520,7 +520,7 @@ namespace Seven.ViewModel
 
             if (CurrentStep.IsInterCircuitRestStep)
             {
-                this.CompletedStepsCount = CurrentCircuitIndex;
+                this.CompletedCircuitsCount = CurrentCircuitIndex;
             }
         }
 
@@ -560,7 +560,7 @@ namespace Seven.ViewModel
                 return;
 
             CurrentSession.Reset();
-            CompletedStepsCount = 0;
+            CompletedCircuitsCount = 0;
             CurrentStep = CurrentSession.CurrentStep;
             OnScrollingNeeded(CurrentStep);
             // Setting IsStarting to true brings the start countdown back. Clearing it later
@@ -695,7 +695,7 @@ namespace Seven.ViewModel
             completedStep = null;
             isStarting = true;
             sessionSteps = null;
-            CompletedStepsCount = 0;
+            CompletedCircuitsCount = 0;
             if (CurrentSession != null)
             {
                 CurrentSession.StepCompleted -= CurrentSession_StepCompleted;

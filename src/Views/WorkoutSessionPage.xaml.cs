@@ -304,15 +304,15 @@ namespace Seven.Views
         {
             // Determine which sound needs to be played first...
             // play whistle based on what is provided as the soundsource
-            var isShortPress = ViewModel.CurrentSoundSource.Contains("whistleShort");
-            var isLongPress = ViewModel.CurrentSoundSource.Contains("whistleLong");
+            var isShortWhistle = ViewModel.CurrentSoundSource.Contains("whistleShort");
+            var isLongWhistle = ViewModel.CurrentSoundSource.Contains("whistleLong");
             // 300 ms for the short whistle, 1000 ms otherwise; vibration runs only for whistle
             // sources.
-            var vibrationTimespan = isShortPress ? new TimeSpan(0, 0, 0, 0, 300): new TimeSpan(0, 0, 0, 0, 1000);
+            var vibrationTimespan = isShortWhistle ? new TimeSpan(0, 0, 0, 0, 300): new TimeSpan(0, 0, 0, 0, 1000);
 
             if (Settings.Instance.Vibrate)
             {
-                if (isShortPress || isLongPress)
+                if (isShortWhistle || isLongWhistle)
                 {
                     VibrationDevice.GetDefault().Vibrate(vibrationTimespan);
                 }
@@ -346,12 +346,12 @@ namespace Seven.Views
             navigationHelper.OnNavigatedFrom(e);
 
             // Progress is saved and the session torn down only on back navigation; forward
-            // navigation leaves the session running. Progress is saved only when at least one step
+            // navigation leaves the session running. Progress is saved only when at least one circuit
             // is done and the session is not completed.
             if (e.NavigationMode == NavigationMode.Back)
             {
                 // we are going back in time, so we need to stop the session...before moving on to the mainpage
-                if (!ViewModel.IsCompleted && ViewModel.CompletedStepsCount > 0)
+                if (!ViewModel.IsCompleted && ViewModel.CompletedCircuitsCount > 0)
                 {
                     ViewModel.SaveCurrentProgress();
                     Seven.Model.User.Default.Save();

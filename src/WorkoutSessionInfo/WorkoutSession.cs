@@ -227,28 +227,28 @@ namespace Seven.WorkoutSessionInfo
             if (isInstructorSingleCountdown && (soundType == SoundType.ShortTaunt || soundType == SoundType.LongTaunt))
                 return;
 
-            var nextRandomIndex = 0;
+            var soundIndex = 0;
 
             if (soundType == SoundType.Countdown)
             {
                 // Countdown files are chosen by the number of seconds still on the clock.
-                nextRandomIndex = CurrentStep.RemainingSeconds;
+                soundIndex = CurrentStep.RemainingSeconds;
             }
             else if(soundType == SoundType.SwitchSide)
             {
-                nextRandomIndex = -1;
+                soundIndex = -1;
             }
             else if(soundType == SoundType.NextExercise)
             {
-                nextRandomIndex = ((WorkoutSessionRestStep) CurrentStep).NextExercise.Id;
+                soundIndex = ((WorkoutSessionRestStep) CurrentStep).NextExercise.Id;
             }
             else
             {
                 // The other cues take a random variant, shifted up by one from GetNextRandomIndex.
-                nextRandomIndex = Config.Instructor.Sounds.GetNextRandomIndex(soundType) + 1;
+                soundIndex = Config.Instructor.Sounds.GetNextRandomIndex(soundType) + 1;
             }
 
-            path = SoundPackageLoader.Default.GetSoundFilePath(Config.Instructor, soundType, nextRandomIndex);
+            path = SoundPackageLoader.Default.GetSoundFilePath(Config.Instructor, soundType, soundIndex);
 
             // A short whistle plays first, and the switch side voice follows about one second
             // later on the UI dispatcher. The call is not awaited, so this handler returns at

@@ -82,19 +82,19 @@ namespace Seven.WorkoutSessionInfo
         /// <summary>
         /// C'tor
         /// </summary>
-        public WorkoutSessionRestStep(WorkoutSession session,Exercise nextExercise, bool isBetweenCircles, int circuitsLeft)
+        public WorkoutSessionRestStep(WorkoutSession session,Exercise nextExercise, bool isBetweenCircuits, int circuitsLeft)
         {
             this.WorkoutSession = session;
             this.SecondsInterval = Settings.Instance.RestInterval;
             this.NextExercise = nextExercise;
-            this.IsBetweenCircuits = isBetweenCircles;
+            this.IsBetweenCircuits = isBetweenCircuits;
             this.CircuitsLeft = circuitsLeft;
             // SecondsInterval must be assigned before this call; the between-circuits flag is
             // passed so the profile can announce the circuit break.
             this.SoundProfile = SoundProfile.BuildProfileForRestStep(
                                     nextExercise, 
                                     this.SecondsInterval, 
-                                    isBetweenCircles);
+                                    isBetweenCircuits);
 
         }
 

@@ -73,20 +73,20 @@ namespace Seven.Views.UIComponents
 
         private void SetImage( int index, bool isFilled )
         {
-            BitmapImage emptyImage = new BitmapImage();
+            BitmapImage heartImage = new BitmapImage();
             // The leading slash resolves against the package root, not the control's folder.
-            emptyImage.UriSource = new Uri( this.BaseUri, new Uri( isFilled ? FilledHeartPath : EmptyHearthPath, UriKind.Relative ) );
+            heartImage.UriSource = new Uri( this.BaseUri, new Uri( isFilled ? FilledHeartPath : EmptyHearthPath, UriKind.Relative ) );
 
             switch( index )
             {
                 case 1:
-                    imgHealthOne.Source = emptyImage;
+                    imgHealthOne.Source = heartImage;
                     break;
                 case 2:
-                    imgHealthTwo.Source = emptyImage;
+                    imgHealthTwo.Source = heartImage;
                     break;
                 case 3:
-                    imgHealthThree.Source = emptyImage;
+                    imgHealthThree.Source = heartImage;
                     break;
             }
         }
