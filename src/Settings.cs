@@ -1,5 +1,6 @@
 using Seven.DataSource;
 using Seven.Model;
+using Seven.WorkoutSessionInfo;
 using System;
 using System.Linq;
 using System.Text;
@@ -200,7 +201,7 @@ namespace Seven
                 if (value == null)
                 {
                     // Stored in seconds, like the rest interval.
-                    value = 30; // default duration: 30 seconds;
+                    value = WorkoutSessionConfig.DefaultExerciseInterval; // default duration: 30 seconds;
                     ApplicationData.Current.RoamingSettings.Values[nameof(ExerciseInterval)] = value;
                 }
                 return (int)value;
@@ -224,7 +225,7 @@ namespace Seven
                 object value = ApplicationData.Current.RoamingSettings.Values[nameof(RestInterval)];
                 if (value == null)
                 {
-                    value = 10; // default duration: 10 seconds;
+                    value = WorkoutSessionConfig.DefaultRestInterval; // default duration: 10 seconds;
                     ApplicationData.Current.RoamingSettings.Values[nameof(RestInterval)] = value;
                 }
                 return (int)value;

@@ -27,9 +27,7 @@ namespace Seven.Achievements
         /// </summary>
         public bool IsRewardedOn(DateTime workoutStartDate, int circuitsDone)
         {
-            var timespan = workoutStartDate;
-
-            var hours = timespan.Hour;
+            var hours = workoutStartDate.Hour;
 
             // The window is [StartHour, EndHour] plus exactly EndHour:00:00. For example, with 6
             // and 7, 07:00:00 counts but 07:00:01 does not.

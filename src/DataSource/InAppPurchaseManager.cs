@@ -106,7 +106,7 @@ namespace Seven.DataSource
 
                 StatusBar statusBar = StatusBar.GetForCurrentView();
                 statusBar.ProgressIndicator.ShowAsync();
-                statusBar.ForegroundColor = (Windows.UI.Color)(Windows.UI.Xaml.Application.Current.Resources["PrimaryGreenColor"] as SolidColorBrush).Color;
+                statusBar.ForegroundColor = (Windows.UI.Xaml.Application.Current.Resources["PrimaryGreenColor"] as SolidColorBrush).Color;
                 statusBar.ShowAsync();
 
                 string zipFileName = GetAWSS3ObjectName(workoutId);
@@ -208,7 +208,7 @@ namespace Seven.DataSource
                 StatusBar statusBar = StatusBar.GetForCurrentView();
                 statusBar.ProgressIndicator.ShowAsync();
                 statusBar.ProgressIndicator.Text = resourceLoader.GetString("Downloading instructor");
-                statusBar.ForegroundColor = (Windows.UI.Color)(Windows.UI.Xaml.Application.Current.Resources["PrimaryGreenColor"] as SolidColorBrush).Color;
+                statusBar.ForegroundColor = (Windows.UI.Xaml.Application.Current.Resources["PrimaryGreenColor"] as SolidColorBrush).Color;
                 statusBar.ShowAsync();
 
                 string zipFileName = GetAWSS3ObjectName(instructorId);

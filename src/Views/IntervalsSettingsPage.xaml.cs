@@ -1,4 +1,5 @@
 using Seven.Common;
+using Seven.WorkoutSessionInfo;
 using System;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Resources;
@@ -73,8 +74,8 @@ namespace Seven.Views
         private void BtnResetToDefault_OnClick(object sender, RoutedEventArgs e)
         {
             // These defaults, 30 seconds of exercise and 10 of rest, lie inside the slider ranges.
-            Settings.Instance.ExerciseInterval = 30;
-            Settings.Instance.RestInterval = 10;
+            Settings.Instance.ExerciseInterval = WorkoutSessionConfig.DefaultExerciseInterval;
+            Settings.Instance.RestInterval = WorkoutSessionConfig.DefaultRestInterval;
 
             // Labels are not bound to Settings, so they are refreshed by hand after every change.
             LoadSettings();

@@ -37,8 +37,7 @@ namespace Seven.WorkoutSessionInfo
         {
             if (Sounds.ContainsKey(second))
             {
-                var result = (Sounds[second]);
-                return result;
+                return Sounds[second];
             }
 
             return SoundType.Demo;

@@ -476,8 +476,8 @@ namespace Seven.Views.UIComponents
 
             if (animate && OldAngle != CurrentAngle)
             {
-                SliceStoryboardAnimation.From = (double?)OldAngle;
-                SliceStoryboardAnimation.To = (double?)CurrentAngle;
+                SliceStoryboardAnimation.From = OldAngle;
+                SliceStoryboardAnimation.To = CurrentAngle;
                 SliceStoryboard.Begin();
             }
             else
