@@ -62,8 +62,7 @@ namespace Seven.DataSource {
                     foreach (WorkoutId id in ids)
                     {
                         Workout w = CreateWorkout(id);
-                        // CreateWorkout never returns null in the shown code, so this check
-                        // filters nothing today.
+                        // CreateWorkout never returns null, so this check filters nothing today.
                         if (w != null)
                             availableWorkouts.Add(w);
                     }
